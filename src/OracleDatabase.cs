@@ -1,0 +1,417 @@
+using Oracle.ManagedDataAccess.Client;
+using System;
+using System.Collections.Generic;
+using Utility;
+
+/// <summary>
+/// Wraps one OracleConnection that callers open, query and close; every member uses the same conn,
+/// so calls must follow Open3 or Open2.
+/// </summary>
+internal class OracleDatabase : DatabaseBase
+{
+    private String mConnectionString;
+    private String mSelectString;
+    private String mInsertSql;
+    private String mUpdateSql;
+    private String mLastLotSql;
+    private String mCustomSql;
+
+    private static NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
+
+    private OracleConnection conn;
+
+    public String ConnectionString
+    {
+        get { return mConnectionString; }
+        set { mConnectionString = value; }
+    }
+    public String SelectSql
+    {
+        get { return mSelectString; }
+        set { mSelectString = value; }
+    }
+    public String InsertSql
+    {
+        get { return mInsertSql; }
+        set { mInsertSql = value; }
+    }
+    public String UpdateSql
+    {
+        get { return mUpdateSql; }
+        set { mUpdateSql = value; }
+    }
+    public String LookupSql
+    {
+        get { return mLastLotSql; }
+        set { mLastLotSql = value; }
+    }
+    public String CustomSql
+    {
+        get { return mCustomSql; }
+        set { mCustomSql = value; }
+    }
+
+    public void Set(String connectionString, String selectString, String insertSql, String updateSql, String lastLotSql, String customSql)
+    {
+        ConnectionString = connectionString;
+        SelectSql = selectString;
+        InsertSql = insertSql;
+        UpdateSql = updateSql;
+        LookupSql = lastLotSql;
+        CustomSql = customSql;
+    }
+
+    /// <summary>
+    /// Reuses an already open connection instead of creating a second one; any failure is logged
+    /// and reported as false, never thrown.
+    /// </summary>
+    public bool Open3()
+    {
+        try
+        {
+            if (IsOpen)
+            {
+                return true;
+            }
+
+            conn = new OracleConnection(ConnectionString);
+            conn.Open();
+
+            return conn.State == System.Data.ConnectionState.Open;
+        }
+        catch (Exception e)
+        {
+            _logger.Error(e, Resource.ORACLEERR, new object[0]);
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Stores the string before opening, so a later Open3 with no argument reconnects to the same
+    /// database.
+    /// </summary>
+    public bool Open2(String connectionString)
+    {
+        ConnectionString = connectionString;
+        return Open3();
+    }
+
+    public bool IsOpen
+    {
+        get
+        {
+            if (conn == null || conn.State != System.Data.ConnectionState.Open)
+            {
+                return false;
+            }
+
+            return true;
+        }
+    }
+    /// <summary>
+    /// Safe to call repeatedly: a null or already closed connection skips Close, and conn is reset
+    /// to null so IsOpen reports false afterwards.
+    /// </summary>
+    public void Close2()
+    {
+        try
+        {
+            var status = conn?.State;
+            if (status != null && status != System.Data.ConnectionState.Closed)
+            {
+                conn.Close();
+            }
+
+            if (conn != null)
+            {
+                conn.Dispose();
+            }
+
+            conn = null;
+        }
+        catch (Exception e)
+        {
+            _logger.Error(e, Resource.ORACLEERR, new object[0]);
+        }
+    }
+    public List<PageRecord> LoadRecordsByDate(DateTime fromDate, DateTime toDate)
+    {
+        return new List<PageRecord>();
+    }
+
+    public List<PageRecord> QueryRecords(String project, String division, String owner)
+    {
+        List<PageRecord> eapproval = new List<PageRecord>();
+
+        try
+        {
+            _logger.Trace("실제 실행되는 설계 쿼리 : {0}, {1}, {2}", project, division, owner);
+
+            // Templates of five characters or fewer are treated as unset, and an empty list comes
+            // back without touching the database.
+            if (SelectSql.Length > 5)
+            {
+                String Sql = SelectSql;
+                // Each key value is spliced into the SQL text with quotes doubled, e.g. O'Neil
+                // becomes O''Neil, so it stays inside a single-quoted literal.
+                Sql = Sql.Replace(Constants.PROJECT_KEY, Escape(project));
+                Sql = Sql.Replace(Constants.CATEGORY_KEY, Escape(division));
+                Sql = Sql.Replace(Constants.OWNER_KEY, Escape(owner));
+                _logger.Trace(Resource.EAPPROVEQUERY, Sql);
+                OracleCommand cmd = new OracleCommand(Sql, conn);
+
+                OracleDataReader reader = cmd.ExecuteReader();
+
+                while (reader.Read())
+                {
+                    _logger.Trace(Resource.COLCOLCOL);
+                    PageRecord approval = new PageRecord(project, division, owner);
+
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        // Column names are matched case-insensitively by upper-casing them;
+                        // columns not listed below are ignored.
+                        String tableKey = reader.GetName(i).ToUpper();
+
+                        switch (tableKey)
+                        {
+                            case "OWNERNAME":
+                                approval.Title = reader[i].ToString();
+                                break;
+
+                            case "REGDATE":
+                                // GetDateTime and GetString throw on a DBNull column, which ends
+                                // the whole read and returns only the rows added so far.
+                                approval.CreatedDate = reader.GetDateTime(i);
+                                break;
+
+                            case "COMPLETEDS":
+                                approval.ModifiedDate = reader.GetDateTime(i);
+                                break;
+
+                            case "FLOWTYPE":
+                                approval.Key = reader.GetString(i);
+                                break;
+
+                            case "PRODUCT":
+                                approval.Category = reader.GetString(i);
+                                break;
+
+                            case "STAGE":
+                                approval.Owner = reader.GetString(i);
+                                break;
+
+                            case "OPERATION":
+                                approval.Description = reader.GetString(i);
+                                break;
+
+                            case "PACKAGE":
+                                approval.Notes = reader.GetString(i);
+                                break;
+
+                            case "PACKAGECODE":
+                                approval.Status = reader.GetString(i);
+                                break;
+
+                            case "PROBERCARD":
+                                approval.Reference = reader.GetString(i);
+                                break;
+
+                            case "EQPNAME":
+                                approval.Comment = reader.GetString(i);
+                                break;
+
+                            case "SEFSEQ":
+                                approval.Summary = reader.GetString(i);
+                                break;
+
+                            case "SEFNAME":
+                                approval.Location = reader.GetString(i);
+                                break;
+
+                            case "SEFSTATE":
+                                approval.Contact = reader.GetString(i);
+                                break;
+                        }
+                    }
+
+                    // Rows failing IsValid are dropped silently, so the result can be shorter than
+                    // the row count.
+                    if (approval.IsValid())
+                    {
+                        _logger.Info("설계 프로젝트 정보 : 제품명: {0}, 완료일: {1}, Flow: {2}, Equip: {3}", approval.Key, approval.Category, approval.Owner, approval.Reference);
+                        eapproval.Add(approval);
+                    }
+                }
+                // Reader and command are only disposed on the success path; an exception skips
+                // these lines.
+                reader.Close();
+                reader.Dispose();
+
+                cmd.Dispose();
+            }
+        }
+        catch (Exception ex)
+        {
+            _logger.Error(ex, Resource.APPROVE_SELECT_ERR);
+        }
+
+        // Errors are logged and swallowed, so an empty list means either no rows or a failed
+        // query.
+        return eapproval;
+    }
+
+    public bool Insert(String project, String division, String owner)
+    {
+        return InsertQuery(mInsertSql, project, division, owner);
+    }
+
+    public bool Update(String project, String division, String owner)
+    {
+        return InsertQuery(mUpdateSql, project, division, owner);
+    }
+
+    /// <summary>
+    /// Shared by Insert and Update; returns true when at least one row is affected, so an update
+    /// matching nothing reports false with a warning.
+    /// </summary>
+    private bool InsertQuery(String sql, String project, String division, String owner)
+    {
+        try
+        {
+            // A null template throws here and is caught below, returning false like an empty one.
+            int limit = sql.Length;
+
+            while (limit == 0)
+            {
+                return false;
+            }
+
+
+            sql = sql.Replace(Constants.PROJECT_KEY, Escape(project));
+            sql = sql.Replace(Constants.CATEGORY_KEY, Escape(division));
+            sql = sql.Replace(Constants.OWNER_KEY, Escape(owner));
+
+            _logger.Trace(Resource.SEFEXECUTE, sql);
+
+            int executeRet = Convert.ToInt32(new OracleCommand(sql, conn).ExecuteNonQuery());
+
+            // More than one affected row still counts as success but takes the warning branch.
+            if (executeRet == 1)
+            {
+                _logger.Info("REP : {0}", project);
+            }
+            else
+            {
+                _logger.Warn("Success, 그러나 업데이트 된 데이터가 0 - 리턴 : {0}, 카테고리 : {1}", executeRet, project);
+            }
+
+            return executeRet >= 1;
+        }
+        catch (Exception e)
+        {
+            _logger.Error(e, Resource.APPROVEINSERT + sql);
+            return false;
+        }
+    }
+
+
+    /// <summary>
+    /// Returns distinct 12-character keys in the order read; anything else, including empty values,
+    /// is skipped.
+    /// </summary>
+    public List<String> GetKeys()
+    {
+        String QueryString = mLastLotSql;
+        List<String> lotId = new List<String>();
+
+        try
+        {
+            int limit = QueryString.Length;
+
+            while (limit == 0)
+            {
+                return lotId;
+            }
+
+            _logger.Trace(Resource.EAPPROVEQUERY, QueryString);
+            OracleDataReader reader = new OracleCommand(QueryString, conn).ExecuteReader();
+
+            while (reader.Read())
+            {
+                String _lot = "";
+
+                // A single-column result is read by position; otherwise the column named by
+                // Resource.LOTIDCOL is required.
+                if (reader.FieldCount == 1)
+                    _lot = reader[0].ToString();
+                else if (reader[Resource.LOTIDCOL] != null)
+                    _lot = reader[Resource.LOTIDCOL].ToString();
+
+                if (_lot.Length != 12)
+                {
+                    continue;
+                }
+
+                // List.Contains makes deduplication linear per row, which is acceptable only for
+                // small result sets.
+                if (lotId.Contains(_lot))
+                {
+                    continue;
+                }
+
+                lotId.Add(_lot);
+            }
+        }
+        catch (Exception e)
+        {
+            _logger.Error(e, Resource.LASTLOTREADERERR + QueryString);
+        }
+
+        return lotId;
+    }
+
+    /// <summary>
+    /// Fills six placeholders in the custom template and runs it without reporting the outcome;
+    /// failures are only logged.
+    /// </summary>
+    public void ExecuteCustom(String value1, String value2, String value3, String value4, String value5, String value6)
+    {
+        String sql = CustomSql;
+
+        try
+        {
+            if (sql.Length == 0)
+            {
+                return;
+            }
+
+            // One specific value1 is replaced by an empty string before substitution.
+            if (value1 == EncodedStringTable.GetEntry(29072))
+            {
+                value1 = "";
+            }
+
+            sql = sql.Replace(EncodedStringTable.GetEntry(11563), Escape(value1));
+            sql = sql.Replace(EncodedStringTable.GetEntry(10750), Escape(value2));
+            sql = sql.Replace(EncodedStringTable.GetEntry(10734), Escape(value3));
+            sql = sql.Replace(EncodedStringTable.GetEntry(11681), Escape(value4));
+            sql = sql.Replace(EncodedStringTable.GetEntry(11707), Escape(value5));
+            sql = sql.Replace(EncodedStringTable.GetEntry(10713), Escape(value6));
+
+            new OracleCommand(sql, conn).ExecuteNonQuery();
+        }
+        catch (Exception e)
+        {
+            _logger.Error(e, EncodedStringTable.GetEntry(10459) + sql);
+        }
+    }
+
+    /// <summary>
+    /// Doubles single quotes only; null passes through as null.
+    /// </summary>
+    private static String Escape(String value)
+    {
+        return value == null ? null : value.Replace("'", "''");
+    }
+}
