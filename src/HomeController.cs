@@ -1,5 +1,5 @@
 using NorneRia.Classes;
-using NorneRia.Classes.KCEnums;
+using static NorneRia.Classes.KCEnums;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using System.Globalization;
 using NLog;
 using NorneRia.Classes;
-using NorneRia.Classes.KCEnums;
+using static NorneRia.Classes.KCEnums;
 
 namespace NorneRia
 {

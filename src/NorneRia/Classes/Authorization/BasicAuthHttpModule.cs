@@ -7,7 +7,7 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Web;
-using static KCEnums;
+using static NorneRia.Classes.KCEnums;
 
 namespace NorneRia.Classes.Authorization
 {

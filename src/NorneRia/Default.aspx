@@ -1,0 +1,4 @@
+<%@ Page Language="C#" AutoEventWireup="true" %>
+<!DOCTYPE html>
+<html><head runat="server"><title>NorneRia</title></head>
+<body><form id="form1" runat="server"></form></body></html>
