@@ -17,6 +17,11 @@ internal class ActionTextWriter : TextWriter
         Write(new string(buffer, index, count));
     }
     
+    public override void Write(char value)
+    {
+        Write(value.ToString());
+    }
+    
     public override void Write(string value)
     {
         action(value);

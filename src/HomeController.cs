@@ -1,6 +1,7 @@
 using NorneRia.Classes;
 using static NorneRia.Classes.KCEnums;
 using NLog;
+using MultiLang;
 using System;
 using System.Collections.Generic;
 using System.Net.Mail;
@@ -184,14 +185,7 @@ internal static partial class EventService
         else
         {
             // Cas complicat
-            if (start >= dt.Hour)
-            {
-                bRetVal = end <= dt.Hour;
-            }
-            else
-            {
-                bRetVal = false;
-            }
+            bRetVal = start <= dt.Hour || dt.Hour <= end;
         }
 
         return bRetVal;

@@ -52,14 +52,15 @@ internal partial class LoginSession
                     HttpContext.Current.Session["LanviTroSession_012538126574"] = session;
 
                     // Revisem la sessió per les cookies
-                    if (ctxCurrent.Request.Cookies.AllKeys.Contains("0123458978592.945"))
-                        session = LoginUsingCookie(ctxCurrent.Request.Cookies["0123458978592.945"]);
+                    if (ctxCurrent.Request.Cookies.AllKeys.Contains("UserCookie"))
+                        session = LoginUsingCookie(ctxCurrent.Request.Cookies["UserCookie"]);
                 }
                 else if (session.UserId == 0)
                 {
-                    if (ctxCurrent.Request.Cookies.AllKeys.Contains("0123458978592.945"))
-                        session = LoginUsingCookie(ctxCurrent.Request.Cookies["0123458978592.945"]);
+                    if (ctxCurrent.Request.Cookies.AllKeys.Contains("UserCookie"))
+                        session = LoginUsingCookie(ctxCurrent.Request.Cookies["UserCookie"]);
                 }
+                ctxCurrent.Session["LanviTroSession_012538126574"] = session;
             }
             catch (Exception) // A cookie exception could be
             {
@@ -92,7 +93,7 @@ internal partial class LoginSession
                     int.TryParse(sUserID, out userForValidation.Id);
 
                     // Busquem la resta de dades i la passwordHashada
-                    string sPassword = sCookieText.Substring(sCookieText.IndexOf(keySeparatorSPL) + 1);
+                    string sPassword = sCookieText.Substring(sCookieText.IndexOf(keySeparatorSPL) + keySeparatorSPL.Length);
 
                     var oCurrentUser = l2sContext.Users.Where(u => u.ID == userForValidation.Id).FirstOrDefault();
 

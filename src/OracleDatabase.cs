@@ -96,6 +96,10 @@ internal class OracleDatabase : DatabaseBase
         return Open3();
     }
 
+    public override bool Connect(String connectionString) { return Open2(connectionString); }
+
+    public override bool IsConnected { get { return IsOpen; } }
+
     public bool IsOpen
     {
         get

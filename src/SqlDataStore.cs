@@ -46,12 +46,14 @@ internal class SqlDataStore : DatabaseBase
         }
     }
 
-    public bool Connect(string connectionString)
+    public override bool Connect(string connectionString)
     {
         Disconnect();
         ConnectionString = connectionString;
         return Connect();
     }
+
+    public override bool IsConnected { get { return IsOpen; } }
 
     public bool IsOpen
     {

@@ -9,6 +9,7 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 
 using NorneRia.Classes;
+using NorneRia.Properties;
 
 internal static class WebHelpers
 {

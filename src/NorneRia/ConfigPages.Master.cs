@@ -7,6 +7,11 @@ namespace NorneRia
 {
     public partial class ConfigPages : System.Web.UI.MasterPage, IKCMasterPage
     {
+        protected void Page_Init(object sender, System.EventArgs e)
+        {
+            KCMasterPageContext.Fill(this);
+        }
+
         private KCDataDataContext _Database;
         public KCDataDataContext Database
         {

@@ -1,4 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" %>
-<!DOCTYPE html>
-<html><head runat="server"><title>NorneRia</title></head>
-<body><form id="form1" runat="server"></form></body></html>
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/KCWebMgr.Master" Title="NorneRia" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <h2>NorneRia</h2>
+    <p>Key cabinet manager. Choose an entry of the menu.</p>
+</asp:Content>

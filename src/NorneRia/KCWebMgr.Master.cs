@@ -9,9 +9,7 @@ using NorneRia.Controls;
 using System.Diagnostics;
 using NLog;
 using DayPilot.Web.Ui.Enums;
-using NorneRia.Classes.BackgroundUpdate;
 using System.IO;
-using NorneRia.Classes.HelperServiceReference;
 using MultiLang;
 
 namespace NorneRia
@@ -103,6 +101,12 @@ namespace NorneRia
       
 
         #endregion
+
+        protected void Page_Init(object sender, EventArgs e)
+        {
+            stopwatch = Stopwatch.StartNew();
+            KCMasterPageContext.Fill(this);
+        }
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
@@ -309,7 +313,7 @@ namespace NorneRia
             // markup gave it.
             if (DatabaseSettings.LicenseKey.ToUpper().Trim().Equals("DEMO") || DatabaseSettings.License.AllowInventoryModule)
             {
-                if (Database.KeyConductors.Where(k => k.InterfaceType == (int)Common.InterfaceType.Inventory && k.Enabled == true).Count() == 0)
+                if (Database.KeyConductors.Where(k => k.InterfaceType == (int)KCEnums.InterfaceType.Application && k.Enabled == true).Count() == 0)
                 {
                     mnuInventory.Visible = false;
                 }
@@ -333,7 +337,7 @@ namespace NorneRia
                 // and that have no pending sync scheduled. Devices without a site are excluded
                 // before the cast to int, so the cast cannot see null.
                 List<KeyConductor> kcData = Database.KeyConductors.Where(k => k.Enabled == true &&
-                    k.InterfaceType == (int)Common.InterfaceType.SALTO &&
+                    k.InterfaceType == (int)KCEnums.InterfaceType.TCP &&
                     k.LastSync < DatabaseSettings.LastDatabaseChange &&
                     k.NextSync == null &&
                     k.SiteID != null &&

@@ -28,7 +28,7 @@ namespace NorneRia
             roleType = master.CurrentUserRole;
 
             lblLoginName.Text = user.Username;
-            pnlLoggedIn.Visible = user.UserID != null && user.UserID > 0;
+            pnlLoggedIn.Visible = user.ID > 0;
             pnlLogin.Visible = !pnlLoggedIn.Visible;
 
             if (pnlLogin.Visible)
@@ -164,7 +164,7 @@ namespace NorneRia
                         cookie.Expires = DateTime.Now.AddDays(1);
                         Response.Cookies.Add(cookie);
                     }
-                    else if (Response.Cookies["UserCookie"] != null)    // update the cookie if it already exist; this will replace an existing value if it exists
+                    else if (Request.Cookies["UserCookie"] != null)    // update the cookie if it already exist; this will replace an existing value if it exists
                     {
                         HttpCookie cookie = new HttpCookie("UserCookie");
                         cookie.Value = AesCrypto.EncryptString(string.Concat(session.UserId, "|P:", Login1.Password));       // never save this unencrypted; it will be overwritten on password change event with encrypted version
@@ -173,7 +173,7 @@ namespace NorneRia
                 }
 
                 // Select the language for this user
-                if (userRecord.Language != null)
+                if (e.Authenticated && userRecord.Language != null)
                 {
                     if (userRecord.Language.Length > 0)
                     {
@@ -371,7 +371,7 @@ namespace NorneRia
 
                         if (Request.Cookies["UserCookie"] != null)    // update the cookie if it already exist; this will replace an existing value if it exists
                         {
-                            HttpCookie cookie = Request.Cookies["UserCookie"];
+                            HttpCookie cookie = Response.Cookies["UserCookie"];
                             cookie.Value = AesCrypto.EncryptString(string.Concat(session.UserId, "|P:", pwd));
                             cookie.Expires = DateTime.Now.AddDays(1);
                         }
@@ -379,7 +379,7 @@ namespace NorneRia
                     else    // don't allow sql to set these values anymore; take them from the old user object
                     {
                         e.Command.Parameters["@PASSWORD"].Value = user.Password;
-                        e.Command.Parameters["@PASSWORD_EXPIRES_ON"].Value = user.PasswordChangedOn;
+                        e.Command.Parameters["@PASSWORD_EXPIRES_ON"].Value = (object)user.PasswordExpiresOn ?? DBNull.Value;
                     }
 
                     // Update pin code
@@ -394,8 +394,8 @@ namespace NorneRia
                     }
                     else
                     {
-                        e.Command.Parameters["@USER_PIN"].Value = user.UserPin;
-                        e.Command.Parameters["@PINCODE_EXPIRES_ON"].Value = user.PincodeExpiresOn;
+                        e.Command.Parameters["@USER_PIN"].Value = (object)user.UserPin ?? DBNull.Value;
+                        e.Command.Parameters["@PINCODE_EXPIRES_ON"].Value = (object)user.PincodeExpiresOn ?? DBNull.Value;
                     }
 
                     // write to application log
@@ -419,7 +419,7 @@ namespace NorneRia
                 var hashRows = from row in db.KeyConductors select row;
                 foreach (var item in hashRows)
                 {
-                    var method = (LoginMethod)item.LoginMethod.Value;
+                    var method = (LoginMethod)item.LoginMethod.GetValueOrDefault();
                     if ((method == LoginMethod.PinCodeOnly) || (method == LoginMethod.PinCodeOnlyExternal))
                     {
                         hashIsSet = true;
@@ -464,7 +464,7 @@ namespace NorneRia
             if (paramName == "PasswordExpire")
                 return string.Format(MultiLang.Localizer.ml_string(2480, "(your password will expire in {0} days)"), expireIn.Days);
             else
-                return string.Format(MultiLang.Localizer.ml_string(2481, "(your key pad pin code will expire in {0} days"), expireIn.Days);
+                return string.Format(MultiLang.Localizer.ml_string(2481, "(your key pad pin code will expire in {0} days)"), expireIn.Days);
         }
     }
 }

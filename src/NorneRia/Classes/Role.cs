@@ -747,5 +747,17 @@ namespace NorneRia.Classes
 			this.SendPropertyChanging();
 			entity.Role = null;
 		}
+
+		/// <summary>
+		/// Permission names as MenuItem checks them.
+		/// </summary>
+		public static class Permission
+		{
+			public const string CanViewReports = "ReportsCanView";
+			public const string CanViewConfig = "SettingsCanView";
+			public const string CanLicense = "SettingsCanEdit";
+			public const string CanSetupAPIs = "SettingsCanEdit";
+			public const string CanChangeReservationSettings = "SettingsCanEdit";
+		}
 	}
 }

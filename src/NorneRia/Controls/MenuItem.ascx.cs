@@ -352,7 +352,7 @@ namespace NorneRia.Controls
                     if (item.Image != null && item.Image.Length > 0)
                     {
                         String HtmlEncodeImage = WebUtility.HtmlEncode(item.Image);
-                        Image img = new Image();
+                        System.Web.UI.WebControls.Image img = new System.Web.UI.WebControls.Image();
                         img.ImageUrl = HtmlEncodeImage;
                         pnlItem.Controls.Add(img);
 

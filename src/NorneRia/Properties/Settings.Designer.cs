@@ -10,6 +10,8 @@ namespace NorneRia.Properties {
             }
         }
 
+        internal const string ConnectionStringName = "KCDataContext";
+
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Calvavia")]

@@ -56,7 +56,7 @@ namespace NorneRia.Classes.Authorization
 
                         List<string> keysRoles = new List<string>();
                         keysRoles.Add(RCriteria.ROLES.K1041_User_Super_Visor.ToString());
-                        KCEnums.ActiveDays AutorisationsActives = (KCEnums.ActiveDays)u.Flags;
+                        KCEnums.ActiveDays AutorisationsActives = (KCEnums.ActiveDays)u.Flags.GetValueOrDefault();
                         if (AutorisationsActives.HasFlag(KCEnums.ActiveDays.SuperVisor))
                         {
                             keysRoles.Add(RCriteria.ROLES.K2042_Action_Command_User.ToString());
@@ -135,8 +135,16 @@ namespace NorneRia.Classes.Authorization
             HttpResponse response = HttpContext.Current.Response;
             if (response.StatusCode == 401)
             {
-                response.Headers.Add("WWW-Authenticate",
-                    $"Basic realm=\"{Realm}\"");
+                try
+                {
+                    response.Headers.Add("WWW-Authenticate",
+                        $"Basic realm=\"{Realm}\"");
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // Mono's HttpResponse.Headers needs the integrated pipeline, which it doesn't have.
+                    response.AddHeader("WWW-Authenticate", $"Basic realm=\"{Realm}\"");
+                }
             }
         }
 

@@ -1,0 +1,5 @@
+internal partial class LoginSession
+{
+    // Separa l'UserID del password a la cookie: "id|P:password".
+    private const string keySeparatorSPL = "|P:";
+}
