@@ -35,7 +35,7 @@ namespace NorneRia
             }
             if (!cfg.License.AllowInventoryModule)
             {
-                string url = "~/Pages/Login.aspx";
+                string url = "~/Login.aspx";
                 // Passing true ends the response, so the code after the if/else runs only if the
                 // redirect returns.
                 HttpContext.Current.Response.Redirect(url, true);
@@ -89,9 +89,7 @@ namespace NorneRia
             foreach (KeyConductor kc in lstKeyConductors)
             {
                 Site s = (from x in db.Sites where x.ID == kc.SiteID select x).FirstOrDefault<Site>();
-                // A session counts as open only while its EndTime lies in the future, so a NULL
-                // EndTime (the "-1" timeout case) never matches and such a session is never
-                // reported as started here.
+                // A session counts as open only while its EndTime lies in the future.
                 InventorySession sess = (from x in db.InventorySessions
                                          where x.KeyConductorID == kc.ID && x.EndTime > DateTime.Now
                                          select x).FirstOrDefault<InventorySession>();
@@ -197,7 +195,7 @@ namespace NorneRia
                 sess.UserName = CurrentUser.Username;
                 sess.Remarks = Localizer.ml_string(2414, "Created from");
 
-                // An empty setting gives 30 minutes and "-1" leaves EndTime unset; any other value
+                // An empty setting gives 30 minutes and "-1" no end until stopped; any other value
                 // must parse as an int or int.Parse throws. Example: "45" makes a session ending
                 // 45 minutes after now.
                 string strTimeout = cfg.Get(Localizer.ml_string(2415, "Inventory-Session-Time-Minutes"));
@@ -205,6 +203,8 @@ namespace NorneRia
                     sess.EndTime = DateTime.Now.AddMinutes(30);
                 else if (strTimeout != "-1")
                     sess.EndTime = DateTime.Now.AddMinutes(int.Parse(strTimeout));
+                else
+                    sess.EndTime = DateTime.MaxValue.Date;
 
                 db.InventorySessions.InsertOnSubmit(sess);
             }

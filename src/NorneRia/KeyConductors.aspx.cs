@@ -295,7 +295,6 @@ namespace NorneRia
             {
                 ddlLoginMethod.Items.Clear();
 
-                ddlLoginMethod.Items.Add(new ListItem(Localizer.ml_string(155, "Undefined"), Convert.ToInt32(KCEnums.LoginMethod.Undefined).ToString()));
                 ddlLoginMethod.Items.Add(new ListItem(Localizer.ml_string(156, "UserCode and PinCode"), Convert.ToInt32(KCEnums.LoginMethod.UserCodeAndPinCode).ToString()));
                 ddlLoginMethod.Items.Add(new ListItem(Localizer.ml_string(157, "PinCode only"), Convert.ToInt32(KCEnums.LoginMethod.PinCodeOnly).ToString()));
                 ddlLoginMethod.Items.Add(new ListItem(Localizer.ml_string(158, "SwipeCard and PinCode"), Convert.ToInt32(KCEnums.LoginMethod.SwipeCardAndPinCode).ToString()));
@@ -702,6 +701,8 @@ namespace NorneRia
 
         protected void fvwKeyConductor_ItemDeleted(object sender, FormViewDeletedEventArgs e)
         {
+            pnlGrid.Visible = true;
+            fvwKeyConductor.Visible = false;
             grdKeyConductors.DataBind();
         }
 
@@ -982,7 +983,7 @@ namespace NorneRia
 
             ddlPosition.Items.Clear();
 
-            int anzRei = kc.Slots.Value;
+            int anzRei = kc.Slots ?? 12;
 
             //Insgesamt 15x12 Zeilen sind möglich -Stand 06.10.2014
             if (kc.Slots > 180)
@@ -1060,7 +1061,7 @@ namespace NorneRia
                 //für aktuellen User die Länderzuordnung suchen
                 var uSite = _DB.Bound_Site_Users.FirstOrDefault(i => i.User_ID == _CurrentUser.ID);
 
-                var ddlSite = (DropDownList)WebHelpers.FindControlById(fvwKeyConductor, "ddlEditKCSitename", 0);
+                var ddlSite = (DropDownList)WebHelpers.FindControlById(fvwKeyConductor, "ddlInsKCSitename", 0);
 
                 if (uSite != null && ddlSite != null)
                 {
@@ -1088,7 +1089,7 @@ namespace NorneRia
                 if (args.Value.Length == 12)
                 {
                     DateTime ConvertedTimeStamp = DateTime.Now;
-                    if (DateTime.TryParseExact("25" + args.Value, "yyMMddHHmmss", null, DateTimeStyles.None, out ConvertedTimeStamp))
+                    if (DateTime.TryParseExact(args.Value, "yyMMddHHmmss", null, DateTimeStyles.None, out ConvertedTimeStamp))
                     {
                         if (ConvertedTimeStamp > new DateTime(2010, 01, 01))
                         {

@@ -262,13 +262,12 @@ namespace NorneRia
                 // radio field
                 HiddenField hfSKCDownloadHour = (HiddenField)WebHelpers.FindControlById(this.fvwSolviRio, "hf" + strMode + "SKCDownloadHour", 0);
 
-                // A one-character value picks the daily radio button whose ID ends in that digit,
-                // for example "edeSKCDownloadDaily7" for "7". Every other value, including an
-                // empty or two-digit hour, checks the hourly button.
-                if (hfSKCDownloadHour != null && hfSKCDownloadHour.Value.Length == 1)
+                // A stored download hour checks the daily radio button; no hour checks the
+                // hourly button.
+                if (hfSKCDownloadHour != null && hfSKCDownloadHour.Value.Length > 0)
                 {
                     // radio button - daily
-                    RadioButton rdoDownloadDaily = (RadioButton)WebHelpers.FindControlById(this.fvwSolviRio, "ed" + strMode + "SKCDownloadDaily" + hfSKCDownloadHour.Value, 0);
+                    RadioButton rdoDownloadDaily = (RadioButton)WebHelpers.FindControlById(this.fvwSolviRio, "ed" + strMode + "SKCDownloadDaily", 0);
 
                     if (rdoDownloadDaily != null)
                         rdoDownloadDaily.Checked = true;
@@ -930,6 +929,7 @@ namespace NorneRia
                 case EntityAction.Add:
                     this.pnlGrid.Visible = false;
                     this.fvwSolviRio.Visible = true;
+                    this.grdKeyCops.SelectedIndex = -1;
                     this.fvwSolviRio.ChangeMode(FormViewMode.Insert);
                     break;
 

@@ -32,6 +32,14 @@ namespace NorneRia
         private static string notSelectedKeyCopsSessionName = EncodedStringTable.GetEntry(32751);
         private static string roleKeyConductorSessionName = EncodedStringTable.GetEntry(32707);
 
+        private const string NullID = "0";
+
+        // The key that MenuItem.ascx.cs lets reach any registration-manager cabinet; setting names and value as in DBSettings.cs.
+        private static class TrialLicense { public const string LicenseKey = "KCMOBILITY"; }
+        private static class DBSetting { public const string RegMgrAutoPrintReport = "RegMgrAutoPrintReport", RegMgrSendReportByEmail = "RegMgrSendReportByEmail"; }
+        private static class ItemState { public const string Enabled = "ENABLED"; }
+        private enum InterfaceType { UseAndRegMgrApp = (int)KCEnums.InterfaceType.Application }
+
         private enum SolviRioStatus : int
         {
             Unknown = 0,
@@ -127,9 +135,200 @@ namespace NorneRia
             Session[roleKeyConductorSessionName] = 0;
         }
 
+        private SolviRioStatus GetSolviRioStatus(Bound_KeyConductor_KeyChain binding, int userID)
+        {
+            if (selectedKeyCops.Contains(binding.KeyChain_ID))
+                return SolviRioStatus.AvailableForUserAndPicked;
+
+            bool picked = binding.LiveView_Status == liveViewStatusPicked;
+            bool mine = binding.LiveView_UserID == userID;
+            if (notSelectedKeyCops.Contains(binding.KeyChain_ID))
+                return (!picked || mine) ? SolviRioStatus.PickedByUserAndReturned : SolviRioStatus.HandOverAndReturned;
+            if (!picked)
+                return SolviRioStatus.AvailableForUser;
+            return mine ? SolviRioStatus.PickedByUser : SolviRioStatus.PickedByOther;
+        }
+
+        private void RefreshSolviRioLists(string filter)
+        {
+            // Left: the key copies the user can pick here; right: those the user holds.
+            // Key copies held by other users are only reached by a scan (hand-over).
+            int userID = 0;
+            int keyConductorID = 0;
+            int.TryParse(hdnUserID.Value, out userID);
+            int.TryParse(hdnKeyConductorID.Value, out keyConductorID);
+
+            lstKeyCopsLeft.Items.Clear();
+            lstKeyCopsRight.Items.Clear();
+
+            var solviRios = (from b in dc.Bound_KeyConductor_KeyChains
+                             join k in dc.KeyChains on b.KeyChain_ID equals k.ID
+                             where ((b.KeyConductor_ID == keyConductorID) && (k.Enabled == true))
+                             orderby k.KeyLabel
+                             select new { b, k }).ToList();
+
+            foreach (var s in solviRios)
+            {
+                string text = string.Format("{0}: \"{1}\"", s.k.KeyLabel, s.k.Description);
+                if ((filter.Length > 0) && (text.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) && (s.k.KeyNumber != filter))
+                    continue;
+
+                SolviRioStatus status = GetSolviRioStatus(s.b, userID);
+                if ((status == SolviRioStatus.PickedByOther) || ((ddlFilter.SelectedIndex != 0) && (ddlFilter.SelectedValue != ((int)status).ToString())))
+                    continue;
+
+                bool held = (status == SolviRioStatus.AvailableForUserAndPicked) || (status == SolviRioStatus.PickedByUser);
+                (held ? lstKeyCopsRight : lstKeyCopsLeft).Items.Add(new ListItem(text, s.k.ID.ToString()));
+            }
+        }
+
+        private bool SolviRioSearchAndTransfer(string searchText)
+        {
+            // A scanned barcode or typed label moves the key copy to the other list; one held by
+            // another user is returned through the hand-over popup.
+            searchText = searchText.Trim();
+            if (searchText.Length == 0)
+                return false;
+
+            int userID = 0;
+            int keyConductorID = 0;
+            int.TryParse(hdnUserID.Value, out userID);
+            int.TryParse(hdnKeyConductorID.Value, out keyConductorID);
+
+            var found = (from b in dc.Bound_KeyConductor_KeyChains
+                         join k in dc.KeyChains on b.KeyChain_ID equals k.ID
+                         where ((b.KeyConductor_ID == keyConductorID) && (k.Enabled == true)
+                             && ((k.KeyNumber == searchText) || (k.KeyLabel == searchText)))
+                         select new { b, k }).FirstOrDefault();
+
+            if (found == null)
+            {
+                ShowMessage(String.Format("Key copy \"{0}\" not found.", searchText), MessageLevel.Warning);
+                return false;
+            }
+
+            SolviRioStatus status = GetSolviRioStatus(found.b, userID);
+            if (status == SolviRioStatus.PickedByOther)
+            {
+                bool handOverDisabled = ((KCEnums.ReturnOptions)(found.b.KeyConductor.ReturnOptions ?? 0)).HasFlag(KCEnums.ReturnOptions.DisableHandOver);
+                pnlHandOverDisabled.Visible = handOverDisabled;
+                pnlHandOverConfirm.Visible = !handOverDisabled;
+
+                lblHandOverSolviRio.Text = found.k.KeyLabel;
+                lblHandOverOriginalUser.Text = (from u in dc.Users where (u.ID == found.b.LiveView_UserID) select u.Username).FirstOrDefault();
+                lblHandOverReturnUser.Text = lblUsername.Text;
+                hdnHandOverSolviRioID.Value = found.k.ID.ToString();
+                pnlHandOver_ModalPopupExtender.Show();
+                return false;
+            }
+
+            bool pickup = (status != SolviRioStatus.AvailableForUserAndPicked) && (status != SolviRioStatus.PickedByUser);
+            bool OK = UpdateSolviRioRegistrationStatus(userID, found.k.ID, keyConductorID, pickup);
+            RefreshSolviRioLists("");
+            return OK;
+        }
+
 
         #endregion
         #region Procedures
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            IKCMasterPage master = (IKCMasterPage)this.Page.Master;
+            dc = master.Database;
+            dbSettings = master.DatabaseSettings;
+            user = master.CurrentUser;
+            role = master.CurrentUserRole;
+
+            if (!IsPostBack)
+            {
+                CheckKeyConductor();
+                if (hdnKeyConductorID.Value != NullID)
+                {
+                    BackupSolviRioLists();
+                    lblUsername.Text = user.Username;
+                    btnReportOK_Click(sender, e);
+                }
+            }
+        }
+
+        protected void btnUserOK_Click(object sender, EventArgs e)
+        {
+            // A name that matches several users lists them; the one selected is logged in.
+            List<User> users;
+            if (lstUsers.Visible && (lstUsers.SelectedIndex >= 0))
+            {
+                int selectedID = int.Parse(lstUsers.SelectedValue);
+                users = (from u in dc.Users where (u.ID == selectedID) select u).ToList();
+            }
+            else
+            {
+                users = (from u in dc.Users where SqlMethods.Like(u.Username, "%" + txtUsername.Text.Trim() + "%") select u).ToList();
+            }
+
+            if (users.Count != 1)
+            {
+                lstUsers.Items.Clear();
+                foreach (User u in users)
+                    lstUsers.Items.Add(new ListItem(u.Username, u.ID.ToString()));
+                lstUsers.Visible = (users.Count > 1);
+                if (users.Count == 0)
+                    ShowMessage(String.Format("User \"{0}\" not found.", txtUsername.Text), MessageLevel.Warning);
+                return;
+            }
+
+            User selectedUser = users[0];
+            if (!AllowUserLogIn(selectedUser))
+            {
+                ShowMessage(String.Format("User \"{0}\" may not log in now.", selectedUser.Username), MessageLevel.Warning);
+                return;
+            }
+
+            int keyConductorID = int.Parse(hdnKeyConductorID.Value);
+            EventService.LogLogin(dc, selectedUser.Username, selectedUser.ID, keyConductorID, true);
+
+            ClearSolviRioLists();
+            hdnUserID.Value = selectedUser.ID.ToString();
+            lblUsername.Text = selectedUser.Username;
+            mvPanels.SetActiveView(pnlRegMgr);
+
+            RefreshSolviRioLists("");
+            txtSolviRioSearch.Text = "";
+            SetFocusOnControl(txtSolviRioSearch);
+        }
+
+        protected void btnShowInfo_Click(object sender, EventArgs e)
+        {
+            // Details of the key copy selected in either list.
+            ListItem selected = lstKeyCopsLeft.SelectedItem ?? lstKeyCopsRight.SelectedItem;
+            if (selected == null)
+                return;
+
+            int keyChainID = int.Parse(selected.Value);
+            int userID = 0;
+            int keyConductorID = 0;
+            int.TryParse(hdnUserID.Value, out userID);
+            int.TryParse(hdnKeyConductorID.Value, out keyConductorID);
+
+            KeyChain solviRio = (from k in dc.KeyChains where (k.ID == keyChainID) select k).First();
+            lblInfoBarcode.Text = solviRio.KeyNumber;
+            lblInfoLabel.Text = String.IsNullOrEmpty(solviRio.LongLabel) ? solviRio.KeyLabel : solviRio.LongLabel;
+            lblInfoDescription.Text = String.IsNullOrEmpty(solviRio.LongDescription) ? solviRio.Description : solviRio.LongDescription;
+            lblInfoGroups.Text = String.Join(", ", (from b in dc.Bound_KeyChain_Groups
+                                                    join g in dc.Groups on b.Group_ID equals g.ID
+                                                    where (b.KeyChain_ID == keyChainID)
+                                                    select g.Name).ToArray());
+            lblInfoKeyConductors.Text = String.Join(", ", (from b in dc.Bound_KeyConductor_KeyChains
+                                                           join kc in dc.KeyConductors on b.KeyConductor_ID equals kc.ID
+                                                           where (b.KeyChain_ID == keyChainID)
+                                                           select kc.Name).ToArray());
+            var binding = (from b in dc.Bound_KeyConductor_KeyChains
+                           where ((b.KeyChain_ID == keyChainID) && (b.KeyConductor_ID == keyConductorID))
+                           select b).First();
+            lblInfoStatus.Text = GetSolviRioStatus(binding, userID).ToString();
+
+            pnlShowInfo_ModalPopupExtender.Show();
+        }
+
         private void ShowMessage(string messageText, MessageLevel messageLevel = MessageLevel.Info)
         {
             int textLength = messageText.Length;
@@ -313,7 +512,7 @@ namespace NorneRia
                 return;
 
             int keyConductorID = int.Parse(hdnKeyConductorID.Value);
-            EventService.LogLogoff(dc, lblUsername.Text, roleKeyConductor, keyConductorID);
+            EventService.LogLogoff(dc, lblUsername.Text, int.Parse(hdnUserID.Value), keyConductorID);
 
             ClearSolviRioLists();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using System.Web.Security;
@@ -161,7 +162,7 @@ namespace NorneRia
                     int.TryParse(cmbUser.SelectedValue, out userID);
 
                 if (txtDate.Text.Length > 0)
-                    DateTime.TryParse(txtDate.Text, out selectedDay);
+                    DateTime.TryParseExact(txtDate.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out selectedDay);
 
                 if (selectedDay.Year < 2010 || selectedDay.Year > 2050)
                 {
@@ -200,6 +201,68 @@ namespace NorneRia
             }
         }
 
+
+        private void loadKeyCops(bool reload)
+        {
+            if (!reload && dpsReservations.Resources.Count > 0)
+                return;
+
+            int conductorID = -1;
+            int.TryParse(cmbKeyConductor.SelectedValue, out conductorID);
+
+            dpsReservations.Resources.Clear();
+            var keyCops = from b in _kcData.Bound_KeyConductor_KeyChains
+                          join k in _kcData.KeyChains on b.KeyChain_ID equals k.ID
+                          where b.KeyConductor_ID == conductorID
+                          orderby b.Slot
+                          select k;
+            foreach (KeyChain k in keyCops)
+                dpsReservations.Resources.Add(new DayPilot.Web.Ui.Resource(k.KeyLabel + " - " + k.Description, k.ID.ToString()));
+        }
+
+        private void loadReservationDetails(int id)
+        {
+            NorneRia.Classes.Reservation r = _kcData.Reservations.Where(p => p.ID == id).FirstOrDefault();
+            if (r == null)
+                return;
+
+            loadKeyCops(false);
+            cmbEditSolviRio.Items.Clear();
+            foreach (DayPilot.Web.Ui.Resource res in dpsReservations.Resources)
+                cmbEditSolviRio.Items.Add(new ListItem(res.Name, res.Value));
+            cmbEditTimeStart.Items.Clear();
+            cmbEditTimeEnd.Items.Clear();
+            for (int i = 0; i < 24; i++)
+            {
+                cmbEditTimeStart.Items.Add(new ListItem(i.ToString(), i.ToString()));
+                cmbEditTimeEnd.Items.Add(new ListItem(i.ToString(), i.ToString()));
+            }
+
+            fldDetailsID.Value = r.ID.ToString();
+            fldEditID.Value = r.ID.ToString();
+            cmbEditKeyConductor.SelectedIndex = cmbEditKeyConductor.Items.IndexOf(cmbEditKeyConductor.Items.FindByValue(r.KeyConductor_ID.ToString()));
+            cmbEditUser.SelectedIndex = cmbEditUser.Items.IndexOf(cmbEditUser.Items.FindByValue(r.User_ID.ToString()));
+            cmbEditSolviRio.SelectedIndex = cmbEditSolviRio.Items.IndexOf(cmbEditSolviRio.Items.FindByValue(r.KeyChain_ID.ToString()));
+            txtEditDateStart.Text = r.StartTime.ToString("dd-MM-yyyy");
+            txtEditDateEnd.Text = r.EndTime.ToString("dd-MM-yyyy");
+            cmbEditTimeStart.SelectedIndex = r.StartTime.Hour;
+            cmbEditTimeEnd.SelectedIndex = r.EndTime.Hour;
+            txtEditRemarks.Text = r.Remarks;
+            lblEditError.Visible = false;
+            btnEditDelete.Visible = true;
+
+            lblDetailsKeyConductor.Text = _kcData.KeyConductors.Where(p => p.ID == r.KeyConductor_ID).Select(p => p.Name).FirstOrDefault();
+            lblDetailsUser.Text = _kcData.Users.Where(p => p.ID == r.User_ID).Select(p => p.Description).FirstOrDefault();
+            lblDetailsSolviRio.Text = cmbEditSolviRio.SelectedIndex >= 0 ? cmbEditSolviRio.SelectedItem.Text : "";
+            lblDetailsGroup.Text = string.Join(", ", (from b in _kcData.Bound_KeyChain_Groups
+                                                      join g in _kcData.Groups on b.Group_ID equals g.ID
+                                                      where b.KeyChain_ID == r.KeyChain_ID
+                                                      select g.Name).ToArray());
+            lblDetailsFrom.Text = r.StartTime.ToString("dd-MM-yyyy HH:mm");
+            lblDetailsTo.Text = r.EndTime.ToString("dd-MM-yyyy HH:mm");
+            lblDetailsStatus.Text = r.EndTime <= DateTime.Now ? "Ended" : (r.StartTime <= DateTime.Now ? "Running" : "Planned");
+            lblDetailsRemarks.Text = r.Remarks;
+        }
 
         protected void dpsReservations_EventClick(object sender, DayPilot.Web.Ui.Events.EventClickEventArgs e)
         {
@@ -310,8 +373,10 @@ namespace NorneRia
                     DateTime resDateStart = DateTime.Now;
                     DateTime resDateEnd = DateTime.Now;
 
-                    DateTime.TryParse(txtEditDateStart.Text, out resDateStart);
-                    DateTime.TryParse(txtEditDateEnd.Text, out resDateEnd);
+                    if (!DateTime.TryParseExact(txtEditDateStart.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out resDateStart))
+                        resDateStart = DateTime.Now;
+                    if (!DateTime.TryParseExact(txtEditDateEnd.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out resDateEnd))
+                        resDateEnd = DateTime.Now;
 
                     resDateStart = resDateStart.AddHours(cmbEditTimeStart.SelectedIndex);
                     resDateEnd = resDateEnd.AddHours(cmbEditTimeEnd.SelectedIndex);

@@ -176,6 +176,11 @@ namespace NorneRia
             return _retVal;
         }
 
+        private void DeleteSearchCriteria(ref List<SingleSlotStatus> SlotStatusList)
+        {
+            SlotStatusList.RemoveAll(s => !IsSlotStatusMeetSearchCriteria(this.txtSearch.Text, s));
+        }
+
         private void SetHeaderWarning(KeyConductor KeyConductor)
         {
             //By default we don't want to show the error message
@@ -224,16 +229,15 @@ namespace NorneRia
 
         private void SetSlotRows(int slots)
         {
-            // Rows hold 12 slots each and only full rows are shown: 30 slots gives d = 2, so rows
-            // 1-2 show and slots 25-30 get no row. More than 180 slots still caps at the 15 rows
-            // below.
-            int d = (int)Math.Floor((double)slots / 12.0);
+            // Rows hold 12 slots each and a partial last row is shown too: 30 slots gives d = 3, so
+            // rows 1-3 show. More than 180 slots still caps at the 15 rows below.
+            int d = (int)Math.Ceiling((double)slots / 12.0);
 
             SingleRow[] Rows = { SingleRow1, SingleRow2, SingleRow3, SingleRow4, SingleRow5, SingleRow6, SingleRow7, SingleRow8, SingleRow9, SingleRow10, SingleRow11, SingleRow12, SingleRow13, SingleRow14, SingleRow15 };
             for (int i = 0; i < 15; i++)
             {
                 bool Visible = false;
-                // A row is visible only when at least i + 1 full rows of 12 exist.
+                // A row is visible when the slots reach into it.
                 if (d > i                  ) Visible = true;
 
                 Rows[i].Visible = Visible;
@@ -372,8 +376,7 @@ namespace NorneRia
             // so such positions are skipped rather than indexed out of range.
             SingleRow Row = (k >= 0 && k < Rows.Length) ? Rows[k] : null;
 
-            // Hidden rows are not filled, so data for slots past the last full row is dropped
-            // here.
+            // Hidden rows are not filled, so data for slots past the last row is dropped here.
             if (Row != null && Row.Visible)
             {
                 Result = Row.GetSlot(PositionInRow);
@@ -522,6 +525,23 @@ namespace NorneRia
             }
         }
 
+        private void tu(bool enable)
+        {
+            bool show = enable && currentUserRole.CanRemoteRelease;
+            lblRemoteRelease.Visible = show;
+            pnlRemoteRelease.Visible = show;
+            btnRemoteRelease.Enabled = true;
+            btnRemoteRelease.Text = "Remote release";
+            if (show && ddlRemoteReleaseUser.Items.Count == 0)
+            {
+                foreach (User u in database.Users.Where(u => u.Enabled == true).OrderBy(u => u.Username))
+                {
+                    ddlRemoteReleaseUser.Items.Add(new ListItem(u.Username, u.ID.ToString()));
+                }
+                ddlRemoteReleaseUser.SelectedValue = currentUser.ID.ToString();
+            }
+        }
+
         protected void btnDetailsClose_Click(object sender, EventArgs e)
         {
             pnlSlotDetails_ModalPopupExtender.Hide();
@@ -599,6 +619,11 @@ namespace NorneRia
             catch (Exception ex)
             {
                 _log.Error(ex, "Exception in btnRemoteRelease_Click");
+            }
+            finally
+            {
+                // Mono's net.tcp client leaves a TransactionScope open on this thread when it opens.
+                System.Transactions.Transaction.Current = null;
             }
         }
 

@@ -162,7 +162,7 @@ namespace NorneRia
                 // Any other ticked ID is ignored.
                 var kcToSync = from kc in db.KeyConductors
                                where kc.Enabled == true &&
-                                     kc.InterfaceType == (int)KeyConductorInterfaceType.NetworkInterface &&
+                                     kc.InterfaceType == (int)KCEnums.InterfaceType.TCP &&
                                      changedSites.Contains(kc.ID) &&
                                      kc.SiteID.HasValue &&
                                      userBoundSites.Contains(kc.SiteID.Value)
@@ -199,9 +199,9 @@ namespace NorneRia
             try
             {
                 DateTime lastDBChange = dbSettings.LastDatabaseChange;
-                // Never synced, or the database changed after the last sync with nothing
+                // Never synced, or the database changed after the last sync, with nothing
                 // scheduled, gives Unavailable.
-                if (lastSync == DBNull.Value || (lastSync != DBNull.Value && lastDBChange > (DateTime)lastSync && nextSync == DBNull.Value))
+                if ((lastSync == DBNull.Value || lastDBChange > (DateTime)lastSync) && nextSync == DBNull.Value)
                 {
                     return SyncState.Unavailable;
                 }
@@ -297,7 +297,7 @@ namespace NorneRia
                     }
                     break;
                 case SyncState.Unavailable:
-                    retval = Localizer.ml_string(2489, "Sync. not required");
+                    retval = Localizer.ml_string(2489, "Sync. required");
                     break;
                 case SyncState.Waiting:
                     retval = Localizer.ml_string(2490, "Sync. in progress");

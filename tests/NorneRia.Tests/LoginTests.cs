@@ -97,17 +97,18 @@ namespace NorneRia.Tests
         public void PasswordChangeNeedsTheCurrentPasswordAndTheNewOneLogsIn()
         {
             User user = NewUser("old-pass");
+            string pin = (1000 + user.ID % 9000).ToString();    // a PIN no other user has
             HttpClient client = Web.Client();
             LogIn(client, user.Username, "old-pass");
             FormPage edit = FormPage.Get(client, "Login").Post("btnEditPassword");
-            edit.Set("CurrentPasswordTextBox", "wrong").Set("PasswordTextBox", "new-pass").Set("UserPinTextBox", "4321").Post("btnUpdatePassword");
+            edit.Set("CurrentPasswordTextBox", "wrong").Set("PasswordTextBox", "new-pass").Set("UserPinTextBox", pin).Post("btnUpdatePassword");
             Assert.Equal("old-pass", Reload(user).Password);
 
             edit = FormPage.Get(client, "Login").Post("btnEditPassword");
-            edit.Set("CurrentPasswordTextBox", "old-pass").Set("PasswordTextBox", "new-pass").Set("UserPinTextBox", "4321").Post("btnUpdatePassword");
+            edit.Set("CurrentPasswordTextBox", "old-pass").Set("PasswordTextBox", "new-pass").Set("UserPinTextBox", pin).Post("btnUpdatePassword");
             User saved = Reload(user);
             Assert.True(PasswordHasher.VerifyPassword(saved.Password, "new-pass"));
-            Assert.Equal((short)4321, saved.UserPin);
+            Assert.Equal(short.Parse(pin), saved.UserPin);
             Assert.True(LoggedIn(LogIn(Web.Client(), user.Username, "new-pass")));
         }
 

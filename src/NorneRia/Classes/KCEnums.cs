@@ -141,6 +141,40 @@ namespace NorneRia.Classes
             Default = UserCodeAndPinCode
         }
 
+        public enum CopType : byte
+        {
+            Undefined = 0,
+            Normal = 1,
+            MasterWithLoginRights = 2,
+            MasterWithLoginAndKeyChainRights = 3,
+            MasterCodeWithLoginRights = 4,
+            MasterCodeWithLoginRightsForMaintenace = 5,
+            MasterComparison = 6,
+            KeyMappingPackage = 7
+        }
+
+        public enum OpenKeyCardMode : byte
+        {
+            Undefined = 0,
+            Update = 1,
+            Cancel = 2,
+            CancelAndUpdate = 3,
+            Verify = 4,
+            VerifyAndUpdate = 5,
+            VerifyAndCancel = 6,
+            VerifyAndCancelAndUpdate = 7
+        }
+
+        public enum KCMaintenanceMode : byte
+        {
+            Undefined = 0,
+            Administration = 1,
+            Library = 2,
+            SpecialService = 3,
+            Serviceman = 4,
+            Manufacturer = 5
+        }
+
         public enum LoginReader : byte
         {
             Auto = 0,

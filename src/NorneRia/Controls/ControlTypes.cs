@@ -15,7 +15,9 @@ namespace NorneRia.Controls
         List,
         ReadOnly,
         ReadOnlyNoDelete,
-        EditInsert
+        EditInsert,
+        EditUpdate,
+        Form
     }
 
     public enum SlotStatus

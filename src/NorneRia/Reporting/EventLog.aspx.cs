@@ -102,7 +102,7 @@ namespace NorneRia.Reporting
 
 		protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e)
 		{
-			GridEventLocalizer.LocalizeEventTypeCells(this.GridView1, e, "");
+			GridEventLocalizer.LocalizeEventTypeCells(this.GridView1, e, "KCEventType");
 			RowStyler.ApplyRowCssClasses(this.GridView1, e);
 		}
 
@@ -135,7 +135,7 @@ namespace NorneRia.Reporting
 				" AND EventDateTime >= '"
 				+ dateFrom.ToString("yyyy/MM/dd")
 				+ "' AND EventDateTime < '"
-				+ dateTo.ToString("yyyy/MM/dd")
+				+ dateTo.AddDays(1).ToString("yyyy/MM/dd")
 				+ "' ";
 
 			sqlText = sqlText.Replace(" [xxMasterWhereClauseReplacementxx]", subStatement);

@@ -93,7 +93,7 @@ namespace NorneRia.Reporting
 
 		protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e)
 		{
-			GridEventLocalizer.LocalizeEventTypeCells(this.GridView1, e, "");
+			GridEventLocalizer.LocalizeEventTypeCells(this.GridView1, e, "KCEventType");
 			RowStyler.ApplyRowCssClasses(this.GridView1, e);
 		}
 
@@ -184,13 +184,13 @@ namespace NorneRia.Reporting
 			e.Command.CommandText +=
 				" AND UserSolviRioTransfer.DbServerDateTime >= '" + dateFrom.ToString("yyyy/MM/dd") + "' ";
 			e.Command.CommandText +=
-				" AND UserSolviRioTransfer.DbServerDateTime < '" + dateTo.ToString("yyyy/MM/dd") + "' ";
+				" AND UserSolviRioTransfer.DbServerDateTime < '" + dateTo.AddDays(1).ToString("yyyy/MM/dd") + "' ";
 
 			List<int> predicate = CheckList_Selection_GetKeyCops();
 			if (predicate.Count > 0)
 			{
 				e.Command.CommandText += " AND Code IN (" + string.Join(",", predicate) + ") ";
-				btnEditSolviRioList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "SolviRio"), (object)predicate.Count, predicate.Count == 1 ? MultiLang.Localizer.ml_string(2347, "solvirio") : MultiLang.Localizer.ml_string(92, "keycops"));
+				btnEditSolviRioList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), (object)predicate.Count, predicate.Count == 1 ? MultiLang.Localizer.ml_string(2347, "solvirio") : MultiLang.Localizer.ml_string(92, "keycops"));
 			}
 			else
 			{
@@ -201,11 +201,11 @@ namespace NorneRia.Reporting
 			if (predicate2.Count > 0)
 			{
 				e.Command.CommandText += " AND UserSolviRioTransfer.UXUserCode IN (" + string.Join(",", predicate2) + ") ";
-				btnEditUserList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "SolviRio"), (object)predicate2.Count, predicate2.Count == 1 ? MultiLang.Localizer.ml_string(708, "User") : MultiLang.Localizer.ml_string(91, "Users"));
+				btnEditUserList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), (object)predicate2.Count, predicate2.Count == 1 ? MultiLang.Localizer.ml_string(708, "User") : MultiLang.Localizer.ml_string(91, "Users"));
 			}
 			else
 			{
-				btnEditUserList.Text = MultiLang.Localizer.ml_string(2348, "All keycops");
+				btnEditUserList.Text = MultiLang.Localizer.ml_string(67, "All") + " " + MultiLang.Localizer.ml_string(91, "Users");
 			}
 
 			lblSQL.Text = e.Command.CommandText;

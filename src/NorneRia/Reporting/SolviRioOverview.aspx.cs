@@ -121,7 +121,7 @@ namespace NorneRia.Reporting
 		{
 			if (e.Row.RowType == DataControlRowType.DataRow)
 			{
-				string tooltip = e.Row.Cells[e.Row.Cells.Count - 1].Text;
+				string tooltip = HttpUtility.HtmlDecode(e.Row.Cells[e.Row.Cells.Count - 1].Text).Trim();
 				if (tooltip.Length > 0)
 				{
 					e.Row.Attributes["title"] = "" + tooltip;

@@ -274,7 +274,7 @@ CREATE TABLE dbo."InventorySession" (
     "StartTime" dbo.datetime NOT NULL,
     "EndTime" dbo.datetime,
     "UserID" integer NOT NULL,
-    "UserName" varchar(100),
+    "Username" varchar(100), -- the code's UserName: the stand-in maps names case-blind, as in dbo."User"
     "Remarks" varchar(255)
 );
 

@@ -1,0 +1,7 @@
+using System.Web.UI;
+
+namespace NorneRia {
+
+    public partial class AddEditRole : Page {
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorneRia.Classes
+{
+    public enum MessageLevel
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,6 @@
+namespace NorneRia.UserControls
+{
+    public partial class SettingsMenu : System.Web.UI.UserControl
+    {
+    }
+}
