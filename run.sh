@@ -5,7 +5,7 @@
 #   stop:  stops what start started.   test: builds, starts in the background, runs the tests, stops.
 set -e
 ROOT=$(cd "$(dirname "$0")" && pwd)
-RUN=${NORNERIA_RUN:-/tmp/norneria}
+export NORNERIA_RUN=${NORNERIA_RUN:-/tmp/norneria}; RUN=$NORNERIA_RUN
 PGBIN=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
 export MONO_IOMAP=all NORNERIA_PG="Host=127.0.0.1;Port=5433;Username=postgres;Database=norneria"
 

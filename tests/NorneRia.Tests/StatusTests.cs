@@ -130,8 +130,9 @@ namespace NorneRia.Tests
                 page = page.Set("optRemoteReleaseReason", "3").Post("btnRemoteRelease");
                 Assert.Contains("value=\"Dispatched\"", page.Html);
                 string line = "RemoteRelease keyconductorID=" + kc.ID + " solvirioID=" + chains[0].ID + " userID=" + user + " reasonCode=3";
-                for (int i = 0; i < 20 && !File.ReadAllText("/tmp/norneria/kcservice.log").Contains(line); i++) Thread.Sleep(250);
-                Assert.Contains(line, File.ReadAllText("/tmp/norneria/kcservice.log"));
+                string log = (Environment.GetEnvironmentVariable("NORNERIA_RUN") ?? "/tmp/norneria") + "/kcservice.log";
+                for (int i = 0; i < 20 && !File.ReadAllText(log).Contains(line); i++) Thread.Sleep(250);
+                Assert.Contains(line, File.ReadAllText(log));
             }
             finally { Remove(kc, chains); }
         }
