@@ -25,7 +25,8 @@ start_all() {
     stop_site
     mkdir -p $RUN && chown postgres $RUN
     [ -d $RUN/pg ] || su postgres -c "$PGBIN/initdb -D $RUN/pg -A trust -U postgres" > $RUN/initdb.log
-    [ -f $RUN/pg/postmaster.pid ] || su postgres -c "$PGBIN/pg_ctl -D $RUN/pg -o '-p 5433 -k $RUN -c listen_addresses=127.0.0.1' -l $RUN/pg.log -w start" > /dev/null
+    su postgres -c "$PGBIN/pg_ctl -D $RUN/pg status" > /dev/null ||
+        su postgres -c "$PGBIN/pg_ctl -D $RUN/pg -o '-p 5433 -k $RUN -c listen_addresses=127.0.0.1' -l $RUN/pg.log -w start" > /dev/null
     psql -q -h 127.0.0.1 -p 5433 -U postgres -c 'DROP DATABASE IF EXISTS norneria' -c 'CREATE DATABASE norneria'
     psql -q -h 127.0.0.1 -p 5433 -U postgres -c 'DROP DATABASE IF EXISTS oracle' -c 'CREATE DATABASE oracle'
     psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p 5433 -U postgres -d oracle -f "$ROOT/stubs/Oracle.ManagedDataAccess/oracle.sql" > /dev/null
@@ -49,7 +50,9 @@ stop_site() {
 
 stop_all() {
     stop_site
-    if [ -f $RUN/pg/postmaster.pid ]; then su postgres -c "$PGBIN/pg_ctl -D $RUN/pg -m fast -w stop" > /dev/null; fi
+    if [ -d $RUN/pg ] && su postgres -c "$PGBIN/pg_ctl -D $RUN/pg status" > /dev/null; then
+        su postgres -c "$PGBIN/pg_ctl -D $RUN/pg -m fast -w stop" > /dev/null
+    fi
 }
 
 case "$1" in
