@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using NorneRia.Classes;
 using Xunit;
+using static NorneRia.Tests.Rows;
 using static NorneRia.Classes.KCEnums;
 
 namespace NorneRia.Tests
@@ -53,20 +54,19 @@ namespace NorneRia.Tests
         {
             using (KCDataDataContext db = WebHelpers.CreateDataContext())
             {
-                KeyConductor kc = NewKeyConductor(db);
-                KeyChain[] chains = { NewKeyChain(db), NewKeyChain(db), NewKeyChain(db) };
+                KeyConductor kc = NewKeyConductor();
+                KeyChain[] chains = { NewKeyChain(), NewKeyChain(), NewKeyChain() };
                 try
                 {
                     Assert.Equal(1, WebHelpers.FindFreeSlot(db, kc.ID));
-                    Bind(db, kc, chains[0], 1);
-                    Bind(db, kc, chains[1], 3);
+                    Bind(db, kc, chains, 1, 3);
                     Assert.Equal(2, WebHelpers.FindFreeSlot(db, kc.ID));
-                    Bind(db, kc, chains[2], 2);
+                    Bind(db, kc, new[] { chains[2] }, 2);
                     Assert.Equal(4, WebHelpers.FindFreeSlot(db, kc.ID));
                 }
                 finally
                 {
-                    Remove(db, kc, chains);
+                    RemoveCabinet(kc, chains);
                 }
             }
         }
@@ -126,11 +126,11 @@ namespace NorneRia.Tests
         {
             using (KCDataDataContext db = WebHelpers.CreateDataContext())
             {
-                KeyConductor kc = NewKeyConductor(db);
-                KeyChain chain = NewKeyChain(db);
+                KeyConductor kc = NewKeyConductor();
+                KeyChain chain = NewKeyChain();
                 try
                 {
-                    Bind(db, kc, chain, 5);
+                    Bind(db, kc, new[] { chain }, 5);
                     int adminID = db.Users.Single(u => u.Username == "admin").ID;
                     EventService.InventorySessionStore(db, adminID, kc.ID, chain.ID, true, false);
                     Assert.Equal("|admin", LiveStatus(kc.ID));
@@ -139,7 +139,7 @@ namespace NorneRia.Tests
                 }
                 finally
                 {
-                    Remove(db, kc, new[] { chain });
+                    RemoveCabinet(kc, new[] { chain });
                 }
             }
         }
@@ -182,33 +182,14 @@ namespace NorneRia.Tests
             }
         }
 
-        private static KeyConductor NewKeyConductor(KCDataDataContext db)
+        private static KeyConductor NewKeyConductor()
         {
-            KeyConductor kc = new KeyConductor() { Name = "Test cabinet", Enabled = true, Slots = 12 };
-            db.KeyConductors.InsertOnSubmit(kc);
-            db.SubmitChanges();
-            return kc;
+            return Insert(new KeyConductor() { Name = "Test cabinet", Enabled = true, Slots = 12 });
         }
 
-        private static KeyChain NewKeyChain(KCDataDataContext db)
+        private static KeyChain NewKeyChain()
         {
-            KeyChain chain = new KeyChain() { KeyLabel = "999", KeyNumber = "000000000000", Description = "Test key", Enabled = true };
-            db.KeyChains.InsertOnSubmit(chain);
-            db.SubmitChanges();
-            return chain;
-        }
-
-        private static void Bind(KCDataDataContext db, KeyConductor kc, KeyChain chain, int slot)
-        {
-            db.Bound_KeyConductor_KeyChains.InsertOnSubmit(new Bound_KeyConductor_KeyChain() { KeyConductor_ID = kc.ID, KeyChain_ID = chain.ID, Slot = slot });
-            db.SubmitChanges();
-        }
-
-        private static void Remove(KCDataDataContext db, KeyConductor kc, KeyChain[] chains)
-        {
-            db.ExecuteCommand("DELETE FROM [dbo].[KeyConductor] WHERE [ID] = {0}", kc.ID);
-            foreach (KeyChain chain in chains)
-                db.ExecuteCommand("DELETE FROM [dbo].[KeyChain] WHERE [ID] = {0}", chain.ID);
+            return Insert(new KeyChain() { KeyLabel = "999", KeyNumber = "000000000000", Description = "Test key", Enabled = true });
         }
     }
 }

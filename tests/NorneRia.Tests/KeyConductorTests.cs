@@ -38,9 +38,7 @@ namespace NorneRia.Tests
                 chains = slots.Select(s => new KeyChain { KeyLabel = "9" + s, KeyNumber = KeyNumber(), Description = name + " #" + s }).ToArray();
                 db.KeyChains.InsertAllOnSubmit(chains);
                 db.SubmitChanges();
-                for (int i = 0; i < slots.Length; i++)
-                    db.Bound_KeyConductor_KeyChains.InsertOnSubmit(new Bound_KeyConductor_KeyChain { KeyConductor_ID = kc.ID, KeyChain_ID = chains[i].ID, Slot = slots[i] });
-                db.SubmitChanges();
+                Rows.Bind(db, kc, chains, slots);
                 return kc;
             }
         }

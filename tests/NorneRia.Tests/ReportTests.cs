@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using NorneRia.Classes;
 using OfficeOpenXml;
 using Xunit;
+using static NorneRia.Tests.Rows;
 
 namespace NorneRia.Tests
 {
@@ -17,16 +18,6 @@ namespace NorneRia.Tests
     {
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
         private static readonly DateTime March10 = new DateTime(2001, 3, 10, 18, 0, 0);
-
-        private static T Insert<T>(T row) where T : class
-        {
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                db.GetTable<T>().InsertOnSubmit(row);
-                db.SubmitChanges();
-                return row;
-            }
-        }
 
         private static void Log<T>(T row, DateTime at, int userId, int kcId, int chainId, byte type, string message, byte level = 0) where T : class
         {

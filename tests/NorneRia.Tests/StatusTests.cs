@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using NorneRia.Classes;
 using Xunit;
+using static NorneRia.Tests.Rows;
 
 namespace NorneRia.Tests
 {
@@ -27,22 +28,10 @@ namespace NorneRia.Tests
                 chains = Slots.Select(s => new KeyChain { KeyLabel = "L" + s + tag, KeyNumber = s + tag, Description = "Key " + s, Enabled = true }).ToArray();
                 db.KeyChains.InsertAllOnSubmit(chains);
                 db.SubmitChanges();
-                for (int i = 0; i < Slots.Length; i++)
-                    db.Bound_KeyConductor_KeyChains.InsertOnSubmit(new Bound_KeyConductor_KeyChain { KeyConductor_ID = kc.ID, KeyChain_ID = chains[i].ID, Slot = Slots[i] });
-                db.SubmitChanges();
+                Bind(db, kc, chains, Slots);
                 EventService.InventorySessionStore(db, adminID, kc.ID, chains[0].ID, false, true);
                 EventService.InventorySessionStore(db, adminID, kc.ID, chains[1].ID, true, false);
                 return kc;
-            }
-        }
-
-        private static void Remove(KeyConductor kc, KeyChain[] chains)
-        {
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                db.ExecuteCommand("DELETE FROM [dbo].[KeyConductor] WHERE [ID] = {0}", kc.ID);
-                foreach (KeyChain chain in chains)
-                    db.ExecuteCommand("DELETE FROM [dbo].[KeyChain] WHERE [ID] = {0}", chain.ID);
             }
         }
 
@@ -85,7 +74,7 @@ namespace NorneRia.Tests
                 Assert.Equal("", SlotText(page, 3));
                 Assert.Equal("In", SlotText(page, 30));
             }
-            finally { Remove(kc, chains); }
+            finally { RemoveCabinet(kc, chains); }
         }
 
         [Fact]
@@ -99,7 +88,7 @@ namespace NorneRia.Tests
                 Assert.Equal("", SlotText(page, 1));
                 Assert.Equal("", SlotText(page, 30));
             }
-            finally { Remove(kc, chains); }
+            finally { RemoveCabinet(kc, chains); }
         }
 
         [Fact]
@@ -116,7 +105,7 @@ namespace NorneRia.Tests
                 page = ShowInfo(page, 30);
                 Assert.Equal("2 positions are selected", Label(page, "lblDetailsPosition"));
             }
-            finally { Remove(kc, chains); }
+            finally { RemoveCabinet(kc, chains); }
         }
 
         [Fact]
@@ -134,7 +123,7 @@ namespace NorneRia.Tests
                 for (int i = 0; i < 20 && !File.ReadAllText(log).Contains(line); i++) Thread.Sleep(250);
                 Assert.Contains(line, File.ReadAllText(log));
             }
-            finally { Remove(kc, chains); }
+            finally { RemoveCabinet(kc, chains); }
         }
 
         [Fact]
@@ -163,7 +152,7 @@ namespace NorneRia.Tests
             }
             finally
             {
-                Remove(kc, chains);
+                RemoveCabinet(kc, chains);
                 using (KCDataDataContext db = WebHelpers.CreateDataContext())
                 {
                     db.ExecuteCommand("DELETE FROM [dbo].[User] WHERE [Username] = {0}", name);
@@ -185,8 +174,8 @@ namespace NorneRia.Tests
             }
             finally
             {
-                Remove(due, dueChains);
-                Remove(scheduled, scheduledChains);
+                RemoveCabinet(due, dueChains);
+                RemoveCabinet(scheduled, scheduledChains);
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using NorneRia.Classes;
 
 namespace NorneRia.Tests
 {
@@ -25,6 +26,39 @@ namespace NorneRia.Tests
             FormPage login = FormPage.Get(client, "Login.aspx");
             login.Set("Login1$UserName", "admin").Set("Login1$Password", "admin").Post("Login1$LoginButton");
             return client;
+        }
+    }
+
+    /// <summary>Rows the tests make and remove through the site's own data context.</summary>
+    internal static class Rows
+    {
+        internal static T Insert<T>(T row) where T : class
+        {
+            using (KCDataDataContext db = WebHelpers.CreateDataContext())
+            {
+                db.GetTable<T>().InsertOnSubmit(row);
+                db.SubmitChanges();
+                return row;
+            }
+        }
+
+        /// <summary>Binds each key chain to the key conductor at the slot of the same index.</summary>
+        internal static void Bind(KCDataDataContext db, KeyConductor kc, KeyChain[] chains, params int[] slots)
+        {
+            for (int i = 0; i < slots.Length; i++)
+                db.Bound_KeyConductor_KeyChains.InsertOnSubmit(new Bound_KeyConductor_KeyChain { KeyConductor_ID = kc.ID, KeyChain_ID = chains[i].ID, Slot = slots[i] });
+            db.SubmitChanges();
+        }
+
+        /// <summary>Deletes the key conductor and the key chains (their bindings go with them).</summary>
+        internal static void RemoveCabinet(KeyConductor kc, KeyChain[] chains)
+        {
+            using (KCDataDataContext db = WebHelpers.CreateDataContext())
+            {
+                db.ExecuteCommand("DELETE FROM [dbo].[KeyConductor] WHERE [ID] = {0}", kc.ID);
+                foreach (KeyChain chain in chains)
+                    db.ExecuteCommand("DELETE FROM [dbo].[KeyChain] WHERE [ID] = {0}", chain.ID);
+            }
         }
     }
 
