@@ -20,7 +20,9 @@ namespace NorneRia.Tests
                 User admin = db.Users.Single(u => u.Username == "admin" && u.Enabled == true);
                 Assert.Equal("Administrator", admin.Role.Name);
                 Assert.True(admin.Role.CanEditRoles && admin.Role.CanDelete && !admin.Role.IsDefaultRole);
-                Assert.False(db.Roles.Single(r => r.IsDefaultRole).CanViewStatus);
+                // By name: ConfigTests makes a second default role for a moment while it runs.
+                Role seededDefault = db.Roles.Single(r => r.Name == "User");
+                Assert.True(seededDefault.IsDefaultRole && !seededDefault.CanViewStatus);
                 Assert.Contains(db.Bound_Site_Users.Where(b => b.User_ID == admin.ID), b => b.Site.Name == "Main site");
 
                 DBSettings settings = new DBSettings(db);
