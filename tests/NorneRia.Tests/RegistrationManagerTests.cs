@@ -14,6 +14,11 @@ namespace NorneRia.Tests
             .Select(n => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Concat(Enumerable.Repeat("../", n))))
             .First(d => Directory.Exists(Path.Combine(d, "src/NorneRia"))), "src/NorneRia/logs/norneria.log");
 
+        private static int LoggedRefusals()
+        {
+            return File.Exists(SiteLog) ? Regex.Matches(File.ReadAllText(SiteLog), "Registration Manager not authorized").Count : 0;
+        }
+
         private static bool RegMgrCabinetHere(KCDataDataContext db)
         {
             return db.KeyConductors.Any(k => k.Enabled == true && k.InterfaceType == 2 && k.Hostname == "127.0.0.1");
@@ -40,10 +45,10 @@ namespace NorneRia.Tests
                 db.SubmitChanges();
                 try
                 {
-                    int logged = Regex.Matches(File.ReadAllText(SiteLog), "Registration Manager not authorized").Count;
+                    int logged = LoggedRefusals();
                     FormPage page = FormPage.Get(Web.Admin(), "RegistrationManager.aspx");
                     Assert.Equal(200, page.Status);
-                    Assert.Equal(logged + 1, Regex.Matches(File.ReadAllText(SiteLog), "Registration Manager not authorized").Count);
+                    Assert.Equal(logged + 1, LoggedRefusals());
                     Assert.DoesNotContain("does not exist in database", page.Html);
                     Assert.DoesNotContain(kc.Name, page.Html);
                     Assert.DoesNotContain("txtSolviRioSearch", page.Html);
