@@ -25,13 +25,7 @@ namespace NorneRia.Tests
 
         private static Role NewRole(bool canViewStatus)
         {
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                Role role = new Role { Name = NewName("role"), CanViewStatus = canViewStatus };
-                db.Roles.InsertOnSubmit(role);
-                db.SubmitChanges();
-                return role;
-            }
+            return Rows.Insert(new Role { Name = NewName("role"), CanViewStatus = canViewStatus });
         }
 
         private static Role Reload(Role role)

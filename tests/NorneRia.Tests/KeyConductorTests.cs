@@ -118,12 +118,7 @@ namespace NorneRia.Tests
         public void KeyConductorsAreSearchedFilteredBySiteAndPaged()
         {
             string tag = Tag();
-            Site site = new Site { Name = "KC5 site " + tag };
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                db.Sites.InsertOnSubmit(site);
-                db.SubmitChanges();
-            }
+            Site site = Rows.Insert(new Site { Name = "KC5 site " + tag });
             KeyChain[] none;
             NewCabinet("KC5 " + tag + " main", out none);
             NewCabinet("KC5 " + tag + " other", out none, site.ID);

@@ -66,12 +66,7 @@ namespace NorneRia.Tests
         public void AnAlertFilterIsListedViewedAndDeleted()
         {
             string name = "Alert " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            AlertFilter filter = new AlertFilter { Name = name, Enabled = true, Order = 90, AlertLevel = 1, MailTo = "view@localhost", MailSubject = "Seen" };
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                db.AlertFilters.InsertOnSubmit(filter);
-                db.SubmitChanges();
-            }
+            AlertFilter filter = Rows.Insert(new AlertFilter { Name = name, Enabled = true, Order = 90, AlertLevel = 1, MailTo = "view@localhost", MailSubject = "Seen" });
             FormPage page = FormPage.Get(Web.Admin(), "ConfigAlerts.aspx");
             string grid = Regex.Match(page.Html, @"_grdAlerts"".*?</table>", RegexOptions.Singleline).Value;
             string[] rows = Regex.Matches(grid, @"<tr[^>]*>.*?</tr>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Value).ToArray();
