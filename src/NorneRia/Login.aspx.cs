@@ -162,12 +162,16 @@ namespace NorneRia
                         HttpCookie cookie = new HttpCookie("UserCookie");
                         cookie.Value = AesCrypto.EncryptString(string.Concat(session.UserId, "|P:", Login1.Password));       // never save this unencrypted; it will be overwritten on password change event with encrypted version
                         cookie.Expires = DateTime.Now.AddDays(1);
+                        cookie.HttpOnly = true;
+                        cookie.Secure = Request.IsSecureConnection;
                         Response.Cookies.Add(cookie);
                     }
                     else if (Request.Cookies["UserCookie"] != null)    // update the cookie if it already exist; this will replace an existing value if it exists
                     {
                         HttpCookie cookie = new HttpCookie("UserCookie");
                         cookie.Value = AesCrypto.EncryptString(string.Concat(session.UserId, "|P:", Login1.Password));       // never save this unencrypted; it will be overwritten on password change event with encrypted version
+                        cookie.HttpOnly = true;
+                        cookie.Secure = Request.IsSecureConnection;
                         Response.Cookies.Add(cookie);
                     }
                 }
@@ -182,9 +186,10 @@ namespace NorneRia
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Don't do anything. We don't want to return a completely unfriendly error page
+                log.Error(ex, "Login1_Authenticate");
             }
         }
 
@@ -209,6 +214,9 @@ namespace NorneRia
                         break;
                     }
                 }
+                // no specific culture has this one as its direct parent
+                if (specificCulture == null)
+                    specificCulture = CultureInfo.CreateSpecificCulture(temp.Name);
             }
             else
             {
@@ -374,6 +382,8 @@ namespace NorneRia
                             HttpCookie cookie = Response.Cookies["UserCookie"];
                             cookie.Value = AesCrypto.EncryptString(string.Concat(session.UserId, "|P:", pwd));
                             cookie.Expires = DateTime.Now.AddDays(1);
+                            cookie.HttpOnly = true;
+                            cookie.Secure = Request.IsSecureConnection;
                         }
                     }
                     else    // don't allow sql to set these values anymore; take them from the old user object

@@ -119,6 +119,7 @@ namespace NorneRia.Tests
             LogIn(Web.Client(cookies), "admin", "admin", rememberMe: true);
             Cookie remember = cookies.GetCookies(Web.Address)["UserCookie"];
             Assert.NotNull(remember);
+            Assert.True(remember.HttpOnly);
 
             CookieContainer fresh = new CookieContainer();
             fresh.Add(Web.Address, new Cookie("UserCookie", remember.Value));
@@ -137,6 +138,13 @@ namespace NorneRia.Tests
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:admin")));
             Assert.Equal(200, (int)client.GetAsync("Default.aspx").Result.StatusCode);
+
+            // A hashed stored password is checked as the log-in page checks it, not compared as it is.
+            User hashed = NewUser(PasswordHasher.HashPassword("right"));
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(hashed.Username + ":right")));
+            Assert.Equal(200, (int)client.GetAsync("Default.aspx").Result.StatusCode);
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(hashed.Username + ":" + hashed.Password)));
+            Assert.Equal(401, (int)client.GetAsync("Default.aspx").Result.StatusCode);
         }
 
         [Fact]

@@ -109,13 +109,12 @@ namespace NorneRia.Controls
                 User = ((IKCMasterPage)this.Parent.Parent).CurrentUser;
                 Role = ((IKCMasterPage)this.Parent.Parent).CurrentUserRole;
 
-                // A plain link needs a non-empty NavigateUrl and no sub-entries. A null
-                // NavigateUrl throws here, and the catch then also skips the permission check
-                // below.
-                if (_navigateUrl.Length > 0 && Items.Count == 0)
+                // A plain link needs a non-empty NavigateUrl and no sub-entries; a null or empty
+                // one makes a drop-down entry.
+                if (!String.IsNullOrEmpty(_navigateUrl) && Items.Count == 0)
                 {
-                    // Sets the button click event
-                    String url = WebUtility.HtmlEncode(_navigateUrl);
+                    // Sets the button click event; the address is encoded when it is rendered.
+                    String url = _navigateUrl;
                     // A trailing slash is always appended, so "reports" posts back to "reports/"
                     // and an address with a query string gets the slash after it.
                     if (!url.EndsWith("/"))
@@ -351,18 +350,16 @@ namespace NorneRia.Controls
                     Panel pnlItem = new Panel();
                     if (item.Image != null && item.Image.Length > 0)
                     {
-                        String HtmlEncodeImage = WebUtility.HtmlEncode(item.Image);
                         System.Web.UI.WebControls.Image img = new System.Web.UI.WebControls.Image();
-                        img.ImageUrl = HtmlEncodeImage;
+                        img.ImageUrl = item.Image;
                         pnlItem.Controls.Add(img);
 
                     }
 
                     // Create new item
                     System.Web.UI.WebControls.HyperLink link = new System.Web.UI.WebControls.HyperLink();
-                    // The link address is HTML-encoded before assignment, so an '&' in the URL
-                    // becomes "&amp;".
-                    link.NavigateUrl = WebUtility.HtmlEncode(item.URL);
+                    // The link address is HTML-encoded when it is rendered.
+                    link.NavigateUrl = item.URL;
                     link.Text = item.Text;
 
                     // Add item to menu

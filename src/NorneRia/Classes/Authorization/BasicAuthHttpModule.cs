@@ -41,11 +41,10 @@ namespace NorneRia.Classes.Authorization
             {
                 User u = WebHelpers.CreateDataContext().Users
                     .Where(P => P.Enabled == true &&
-                                P.Username == Username &&
-                                P.Password == Password)
+                                P.Username == Username)
                     .FirstOrDefault();
 
-                if (u == null)
+                if (u == null || !PasswordHasher.VerifyPassword(u.Password, Password))
                 {
                     principal = null;
                 }
@@ -66,8 +65,9 @@ namespace NorneRia.Classes.Authorization
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                log.Error(ex, "AuthenticateUser");
                 principal = null;
             }
 
@@ -118,10 +118,14 @@ namespace NorneRia.Classes.Authorization
             string authHeader = HttpContext.Current.Request.Headers["Authorization"];
             if (authHeader != null)
             {
-                AuthenticationHeaderValue authHeaderVal = AuthenticationHeaderValue.Parse(authHeader);
-
+                AuthenticationHeaderValue authHeaderVal;
+                if (!AuthenticationHeaderValue.TryParse(authHeader, out authHeaderVal))
+                {
+                    // A malformed header is rejected like a wrong password.
+                    HttpContext.Current.Response.StatusCode = 401;
+                }
                 // RFC 2617 sec 1.2, "scheme" name is case-insensitive
-                if (authHeaderVal.Scheme.Equals("basic",
+                else if (authHeaderVal.Scheme.Equals("basic",
                         StringComparison.OrdinalIgnoreCase) &&
                         authHeaderVal.Parameter != null)
                 {
