@@ -68,14 +68,14 @@ namespace NorneRia
 
 			EntityControl.CanEdit = CurrentRole.CanEditRoles;
 			EntityControl.CanDelete = CurrentRole.CanDelete;
-			// Delete is allowed only while no user has the selected role, and this check replaces
-			// the CanDelete right whenever a row is selected.
+			// Delete is allowed only with the CanDelete right and while no user has the selected
+			// role.
 			if (grdRoles.SelectedValue != null)
 			{
 				// SelectedValue comes from the grid's data key and is assumed to be an integer
 				// role id.
 				int selectedID = int.Parse(grdRoles.SelectedValue.ToString());
-				EntityControl.CanDelete = kcdb.Users.Count(u => u.RoleID == selectedID) == 0;
+				EntityControl.CanDelete = CurrentRole.CanDelete && kcdb.Users.Count(u => u.RoleID == selectedID) == 0;
 			}
 
 		} //Page_LoadComplete

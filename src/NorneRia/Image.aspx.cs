@@ -106,6 +106,10 @@ namespace NorneRia
 
                         file = "image/jpg";
                     }
+                    else if (buffer[0] == 0x89 && buffer[1] == 0x50) // 1 and 2 nd values for png
+                    {
+                        file = "image/png";
+                    }
                     else
                     {
                         file = "image/jpg";

@@ -401,9 +401,9 @@ namespace NorneRia
 
                 if (iSelectedKeyChainID > 0)
                 {
-                    // Only bindings that have a slot are shown as selected. Bindings with a null
-                    // slot are left unchecked here but are still counted when saving.
-                    List<Bound_KeyConductor_KeyChain> lKeyCondSelected = db.Bound_KeyConductor_KeyChains.Where(p => p.KeyChain_ID == iSelectedKeyChainID && p.Slot.HasValue).ToList();
+                    // Every binding is shown as selected, as saving counts them all; only one
+                    // that has a slot shows it.
+                    List<Bound_KeyConductor_KeyChain> lKeyCondSelected = db.Bound_KeyConductor_KeyChains.Where(p => p.KeyChain_ID == iSelectedKeyChainID).ToList();
 
                     CheckBoxList cbl = (CheckBoxList)sender;
                     foreach (Bound_KeyConductor_KeyChain myItemKC in lKeyCondSelected)
@@ -417,7 +417,8 @@ namespace NorneRia
                                 // The slot is appended to the label, for example "Front desk |
                                 // #12". This changes only the display text, not the value that is
                                 // saved.
-                                myItemKA.Text += " | #" + myItemKC.Slot.Value + "";
+                                if (myItemKC.Slot.HasValue)
+                                    myItemKA.Text += " | #" + myItemKC.Slot.Value + "";
                                 break;
                             }
                         }
@@ -464,6 +465,7 @@ namespace NorneRia
                 // reset filters
                 this.txtSearch.Text = "";
                 this.ddlSiteFilter.SelectedIndex = 0;
+                this.grdKeyCops.PageIndex = 0;
                 this.grdKeyCops.DataBind();
 
                 // return to original with no selections...
@@ -673,8 +675,9 @@ namespace NorneRia
                 db.SubmitChanges();
 
                 // reset grid to top and default
+                this.grdKeyCops.PageIndex = 0;
                 this.grdKeyCops.DataBind();
-                // The grid is searched page by page from its current page to select the new row,
+                // The grid is searched page by page from its first page to select the new row,
                 // the same way as after an update.
                 this.grdKeyCops.SelectedIndex = -1;
 

@@ -612,8 +612,8 @@ namespace NorneRia
                                       select kc).FirstOrDefault();
 
                 var myBinding = (from b in dc.Bound_KeyConductor_KeyChains
-                                 where ((b.KeyChain_ID == myKeyChain.ID)
-                                     && (b.KeyConductor_ID == myKeyConductor.ID))
+                                 where ((b.KeyChain_ID == keyChainID)
+                                     && (b.KeyConductor_ID == keyConductorID))
                                  select b).FirstOrDefault();
 
                 if (myUser == null)

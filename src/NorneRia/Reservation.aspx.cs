@@ -373,10 +373,9 @@ namespace NorneRia
                     DateTime resDateStart = DateTime.Now;
                     DateTime resDateEnd = DateTime.Now;
 
-                    if (!DateTime.TryParseExact(txtEditDateStart.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out resDateStart))
-                        resDateStart = DateTime.Now;
-                    if (!DateTime.TryParseExact(txtEditDateEnd.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out resDateEnd))
-                        resDateEnd = DateTime.Now;
+                    // A date that does not parse throws, and the catch below shows why.
+                    resDateStart = DateTime.ParseExact(txtEditDateStart.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None);
+                    resDateEnd = DateTime.ParseExact(txtEditDateEnd.Text, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None);
 
                     resDateStart = resDateStart.AddHours(cmbEditTimeStart.SelectedIndex);
                     resDateEnd = resDateEnd.AddHours(cmbEditTimeEnd.SelectedIndex);
@@ -401,9 +400,10 @@ namespace NorneRia
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return;
+                lblEditError.Text = ex.Message;
+                lblEditError.Visible = true;
             }
 
         }

@@ -168,7 +168,7 @@ namespace NorneRia
             criteria = criteria.Trim().ToUpper();
 
             //Check slot against criteria
-            if (criteria.Length == 0 || slot.Barcode.StartsWith(criteria) || slot.Description.ToUpper().Contains(criteria) || slot.Label.ToUpper().Contains(criteria))
+            if (criteria.Length == 0 || slot.Barcode.ToUpper().StartsWith(criteria) || slot.Description.ToUpper().Contains(criteria) || slot.Label.ToUpper().Contains(criteria))
             {
                 _retVal = true;
             }
@@ -549,6 +549,7 @@ namespace NorneRia
 
         protected void btnRemoteRelease_Click(object sender, EventArgs e)
         {
+            KCServiceInterfaceClient Service = null;
             try
             {
                 // The role is checked again on the server, because the button click can be posted
@@ -560,7 +561,7 @@ namespace NorneRia
 
                 // This is a duplex client that passes this page as the callback instance, so the
                 // page must implement IKCServiceInterfaceCallback. Both callbacks are left empty.
-                KCServiceInterfaceClient Service = new KCServiceInterfaceClient(new InstanceContext(this), "net.tcp://localhost:9998/");
+                Service = new KCServiceInterfaceClient(new InstanceContext(this), "net.tcp://localhost:9998/");
 
                 //Get the selected KeyConductor
                 int KeyConductorID = -1;
@@ -622,6 +623,10 @@ namespace NorneRia
             }
             finally
             {
+                // The calls are one-way and already sent, so the channel is released with Abort;
+                // a Close here waited out its whole timeout under Mono.
+                if (Service != null)
+                    Service.Abort();
                 // Mono's net.tcp client leaves a TransactionScope open on this thread when it opens.
                 System.Transactions.Transaction.Current = null;
             }

@@ -101,6 +101,19 @@ namespace NorneRia.Tests
         }
 
         [Fact]
+        public void RoleNoUserHasOffersNoDeleteWithoutTheDeleteRight()
+        {
+            Role editor = Rows.Insert(new Role { Name = NewName("role"), CanEditRoles = true }), unused = NewRole(false);
+            string name = NewName("u");
+            Rows.Insert(new User { Username = name, Password = "pw", Enabled = true, RoleID = editor.ID });
+            HttpClient client = Web.Client();
+            FormPage.Get(client, "Login.aspx").Set("Login1$UserName", name).Set("Login1$Password", "pw").Post("Login1$LoginButton");
+            FormPage page = Open(FormPage.Get(client, "ConfigRoles.aspx"), unused.Name);
+            Assert.Contains("btnEdit", page.Html);
+            Assert.DoesNotContain("btnEntityControlDelete", page.Html);
+        }
+
+        [Fact]
         public void TwoDefaultRolesShowTheWarning()
         {
             Role role = NewRole(false);
