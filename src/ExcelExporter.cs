@@ -63,12 +63,13 @@ internal class ExcelExporter
             // Insert logo to Excel file, upper left corner
             if (imagePath != null && imagePath != "" && File.Exists(imagePath))
             {
-                // The image is never disposed, so the file can stay locked until it is collected.
-                System.Drawing.Image img = System.Drawing.Image.FromFile(imagePath);
-
-                OfficeOpenXml.Drawing.ExcelPicture pic = sheet.Drawings.AddPicture("KeyConductor Logo", img);
-                pic.SetPosition(0, 0);
-                pic.SetSize(img.Width, img.Height);
+                // The image is released, and its file unlocked, once the picture holds it.
+                using (System.Drawing.Image img = System.Drawing.Image.FromFile(imagePath))
+                {
+                    OfficeOpenXml.Drawing.ExcelPicture pic = sheet.Drawings.AddPicture("KeyConductor Logo", img);
+                    pic.SetPosition(0, 0);
+                    pic.SetSize(img.Width, img.Height);
+                }
             }
             // Report title in row 1
             sheet.Cells[startRow, 3].Value = Localizer.ml_string(2446, "Naslov"); // "Report title";

@@ -19,8 +19,7 @@ internal static class GridEventLocalizer
     // to be used in a grid row data bound event
     internal static void LocalizeEventTypeCells(GridView gridEvents, GridViewRowEventArgs e, string eventColumnName = "KCEventType")
     {
-        // Any exception, for example a column that is not a BoundField, is swallowed and the row
-        // keeps its raw text.
+        // Any exception is swallowed and the row keeps its raw text.
         try
         {
             // Header, footer and pager rows are skipped; only data rows hold event numbers.
@@ -31,9 +30,8 @@ internal static class GridEventLocalizer
                 {
                     // A row with one cell or fewer, such as an empty-data row, is left unchanged.
                     int j = e.Row.Cells.Count;
-                    // Every column up to the match is cast to BoundField; a template or button
-                    // field before the event column throws and ends the translation.
-                    if (j > 1 && ((BoundField)gridEvents.Columns[i]).DataField == eventColumnName)
+                    // Template and button fields have no data field and are passed over.
+                    if (j > 1 && (gridEvents.Columns[i] as BoundField)?.DataField == eventColumnName)
                     {
                         // An empty cell keeps its empty text rather than becoming "Unknown error".
                         if (e.Row.Cells[i].Text.Length > 0)

@@ -74,6 +74,7 @@ internal class OracleDatabase : DatabaseBase
                 return true;
             }
 
+            conn?.Dispose();
             conn = new OracleConnection(ConnectionString);
             conn.Open();
 
@@ -146,6 +147,8 @@ internal class OracleDatabase : DatabaseBase
     public List<PageRecord> QueryRecords(String project, String division, String owner)
     {
         List<PageRecord> eapproval = new List<PageRecord>();
+        OracleCommand cmd = null;
+        OracleDataReader reader = null;
 
         try
         {
@@ -162,9 +165,9 @@ internal class OracleDatabase : DatabaseBase
                 Sql = Sql.Replace(Constants.CATEGORY_KEY, Escape(division));
                 Sql = Sql.Replace(Constants.OWNER_KEY, Escape(owner));
                 _logger.Trace(Resource.EAPPROVEQUERY, Sql);
-                OracleCommand cmd = new OracleCommand(Sql, conn);
+                cmd = new OracleCommand(Sql, conn);
 
-                OracleDataReader reader = cmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
 
                 while (reader.Read())
                 {
@@ -173,6 +176,11 @@ internal class OracleDatabase : DatabaseBase
 
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
+                        // A NULL column leaves its field unset.
+                        if (reader[i] == DBNull.Value)
+                        {
+                            continue;
+                        }
                         // Column names are matched case-insensitively by upper-casing them;
                         // columns not listed below are ignored.
                         String tableKey = reader.GetName(i).ToUpper();
@@ -184,8 +192,6 @@ internal class OracleDatabase : DatabaseBase
                                 break;
 
                             case "REGDATE":
-                                // GetDateTime and GetString throw on a DBNull column, which ends
-                                // the whole read and returns only the rows added so far.
                                 approval.CreatedDate = reader.GetDateTime(i);
                                 break;
 
@@ -247,17 +253,23 @@ internal class OracleDatabase : DatabaseBase
                         eapproval.Add(approval);
                     }
                 }
-                // Reader and command are only disposed on the success path; an exception skips
-                // these lines.
                 reader.Close();
                 reader.Dispose();
+                reader = null;
 
                 cmd.Dispose();
+                cmd = null;
             }
         }
         catch (Exception ex)
         {
             _logger.Error(ex, Resource.APPROVE_SELECT_ERR);
+        }
+        finally
+        {
+            // An exception in the read leaves these to be released here.
+            reader?.Dispose();
+            cmd?.Dispose();
         }
 
         // Errors are logged and swallowed, so an empty list means either no rows or a failed
@@ -298,7 +310,9 @@ internal class OracleDatabase : DatabaseBase
 
             _logger.Trace(Resource.SEFEXECUTE, sql);
 
-            int executeRet = Convert.ToInt32(new OracleCommand(sql, conn).ExecuteNonQuery());
+            int executeRet;
+            using (OracleCommand cmd = new OracleCommand(sql, conn))
+                executeRet = Convert.ToInt32(cmd.ExecuteNonQuery());
 
             // More than one affected row still counts as success but takes the warning branch.
             if (executeRet == 1)
@@ -339,8 +353,8 @@ internal class OracleDatabase : DatabaseBase
             }
 
             _logger.Trace(Resource.EAPPROVEQUERY, QueryString);
-            OracleDataReader reader = new OracleCommand(QueryString, conn).ExecuteReader();
-
+            using (OracleCommand cmd = new OracleCommand(QueryString, conn))
+            using (OracleDataReader reader = cmd.ExecuteReader())
             while (reader.Read())
             {
                 String _lot = "";

@@ -25,7 +25,8 @@ internal static class RowStyler
                 {
                     // Searches from the last column backwards, so when two columns share the
                     // status data field the rightmost one decides.
-                    if (e.Row.Cells.Count > 1 && ((BoundField)grid.Columns[i]).DataField == EncodedStringTable.GetEntry(23769))
+                    // Template and command columns have no data field and are passed over.
+                    if (e.Row.Cells.Count > 1 && (grid.Columns[i] as BoundField)?.DataField == EncodedStringTable.GetEntry(23769))
                     {
                         string cellText = e.Row.Cells[i].Text;
                         if (cellText.Length > 0)

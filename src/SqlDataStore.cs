@@ -35,6 +35,7 @@ internal class SqlDataStore : DatabaseBase
             {
                 return true;
             }
+            connection?.Dispose();
             connection = new SqlConnection(ConnectionString);
             connection.Open();
             return connection.State == ConnectionState.Open;
@@ -91,6 +92,8 @@ internal class SqlDataStore : DatabaseBase
     public List<PageRecord> SearchRecords(string key, string category, string owner)
     {
         List<PageRecord> records = new List<PageRecord>();
+        SqlCommand command = null;
+        SqlDataReader reader = null;
         try
         {
             log.Trace(EncodedStringTable.GetEntry(11429), key, category, owner);
@@ -101,8 +104,8 @@ internal class SqlDataStore : DatabaseBase
                 query = query.Replace(EncodedStringTable.GetEntry(12158), EscapeSqlValue(category));
                 query = query.Replace(EncodedStringTable.GetEntry(12132), EscapeSqlValue(owner));
                 log.Trace(EncodedStringTable.GetEntry(12112), query);
-                SqlCommand command = new SqlCommand(query, connection);
-                SqlDataReader reader = command.ExecuteReader();
+                command = new SqlCommand(query, connection);
+                reader = command.ExecuteReader();
                 while (reader.Read())
                 {
                     log.Trace(EncodedStringTable.GetEntry(12096));
@@ -188,6 +191,12 @@ internal class SqlDataStore : DatabaseBase
         {
             log.Error(ex, EncodedStringTable.GetEntry(11859));
         }
+        finally
+        {
+            // An exception in the read leaves these to be released here.
+            reader?.Dispose();
+            command?.Dispose();
+        }
         return records;
     }
 
@@ -235,6 +244,8 @@ internal class SqlDataStore : DatabaseBase
     {
         string query = RoleQuery;
         List<string> roles = new List<string>();
+        SqlCommand command = null;
+        SqlDataReader reader = null;
         try
         {
             if (query.Length == 0)
@@ -242,8 +253,8 @@ internal class SqlDataStore : DatabaseBase
                 return roles;
             }
             log.Trace(EncodedStringTable.GetEntry(10569), query);
-            SqlCommand command = new SqlCommand(query, connection);
-            SqlDataReader reader = command.ExecuteReader();
+            command = new SqlCommand(query, connection);
+            reader = command.ExecuteReader();
             while (reader.Read())
             {
                 string role = "";
@@ -265,6 +276,11 @@ internal class SqlDataStore : DatabaseBase
         catch (Exception ex)
         {
             log.Error(ex, EncodedStringTable.GetEntry(10539) + query);
+        }
+        finally
+        {
+            reader?.Dispose();
+            command?.Dispose();
         }
         return roles;
     }

@@ -286,7 +286,7 @@ internal static class WebHelpers
                 }
             }
         }
-		return postBackControlInstance.ID;
+		return postBackControlInstance?.ID;
     }
 
     /// <summary>

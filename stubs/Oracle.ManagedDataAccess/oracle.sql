@@ -9,7 +9,7 @@ CREATE TABLE records (
     flowtype    varchar(20) NOT NULL,
     product     varchar(20) NOT NULL,
     stage       varchar(20) NOT NULL,
-    operation   varchar(20) NOT NULL DEFAULT '',
+    operation   varchar(20) DEFAULT '',
     package     varchar(20) NOT NULL DEFAULT '',
     packagecode varchar(20) NOT NULL DEFAULT '',
     probercard  varchar(20) NOT NULL DEFAULT '',
@@ -35,4 +35,5 @@ INSERT INTO records (lotid, ownername, regdate, completeds, flowtype, product, s
  ('LOT000000002', 'Lee',     '2024-03-03 08:00', '2024-03-04 17:00', 'MAIN', 'WIDGET', 'TEST',   'OP20', 'QFN', 'PK02', '',     'EQ2', '2', 'Probe', 'RUN'),
  ('LOT000000002', 'Lee',     '2024-03-05 08:00', '2024-03-05 17:00', 'MAIN', 'WIDGET', 'TEST',   'OP30', 'QFN', '',     '',     'EQ3', '3', 'Probe', 'WAIT'),
  ('LOT03',        'Park',    '2024-03-06 08:00', '2024-03-06 17:00', 'MAIN', 'GADGET', 'PACK',   'OP40', 'BGA', 'PK04', 'PC-9', 'EQ4', '4', 'Pack',  'DONE'),
- ('LOT000000004', 'O''Neil', '2024-03-07 08:00', '2024-03-07 17:00', 'MAIN', 'GADGET', 'O''NEIL', 'OP50', 'BGA', 'PK05', 'PC-1', 'EQ5', '5', 'Pack',  'DONE');
+ ('LOT000000004', 'O''Neil', '2024-03-07 08:00', '2024-03-07 17:00', 'MAIN', 'GADGET', 'O''NEIL', 'OP50', 'BGA', 'PK05', 'PC-1', 'EQ5', '5', 'Pack',  'DONE'),
+ ('LOT05',        'Cho',     '2024-03-08 08:00', '2024-03-08 17:00', 'MAIN', 'TOOL',   'TEST',   NULL,   'QFN', 'PK06', 'PC-2', 'EQ6', '6', 'Probe', 'DONE');

@@ -52,6 +52,8 @@ namespace NorneRia.Tests
                 new[] { first.Key, first.Category, first.Owner, first.Description, first.Notes, first.Reference, first.Comment, first.Summary, first.Location, first.Contact });
             // A quote in a value stays inside its literal.
             Assert.Equal("O'Neil", db.QueryRecords("MAIN", "GADGET", "O'NEIL").Single().Title);
+            // A NULL column leaves its field unset and the row is still read.
+            Assert.Equal("PK06", db.QueryRecords("MAIN", "TOOL", "TEST").Single().Status);
         }
 
         [Fact]
@@ -75,6 +77,11 @@ namespace NorneRia.Tests
         public void QueueRoleListKeepsTheDistinctTwelveCharacterValues()
         {
             SqlDataStore db = (SqlDataStore)DatabaseFactory.Create("QUEUE", Queue);
+            db.Configure(Queue, "", "", "", "SELECT [Reference] FROM [dbo].[DataStoreRecord] ORDER BY [ID]", "");
+            Assert.Equal(new[] { "ROLE00000001", "ROLE00000002" }, db.GetRoleNames());
+            // A read that fails on a missing column leaves no reader open to block the next one.
+            db.Configure(Queue, "", "", "", "SELECT [Reference], [ID] FROM [dbo].[DataStoreRecord]", "");
+            Assert.Empty(db.GetRoleNames());
             db.Configure(Queue, "", "", "", "SELECT [Reference] FROM [dbo].[DataStoreRecord] ORDER BY [ID]", "");
             Assert.Equal(new[] { "ROLE00000001", "ROLE00000002" }, db.GetRoleNames());
         }
