@@ -255,10 +255,8 @@ internal class OracleDatabase : DatabaseBase
                 }
                 reader.Close();
                 reader.Dispose();
-                reader = null;
 
                 cmd.Dispose();
-                cmd = null;
             }
         }
         catch (Exception ex)

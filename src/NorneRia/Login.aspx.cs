@@ -188,7 +188,7 @@ namespace NorneRia
             }
             catch (Exception ex)
             {
-                // Don't do anything. We don't want to return a completely unfriendly error page
+                // Only log it. We don't want to return a completely unfriendly error page
                 log.Error(ex, "Login1_Authenticate");
             }
         }
