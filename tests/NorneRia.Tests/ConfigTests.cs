@@ -28,6 +28,16 @@ namespace NorneRia.Tests
             return Rows.Insert(new Role { Name = NewName("role"), CanViewStatus = canViewStatus });
         }
 
+        /// <summary>A client logged in as a new user of the given role.</summary>
+        private static HttpClient LogInWith(Role role)
+        {
+            string name = NewName("u");
+            Rows.Insert(new User { Username = name, Password = "pw", Enabled = true, RoleID = role.ID });
+            HttpClient client = Web.Client();
+            FormPage.Get(client, "Login.aspx").Set("Login1$UserName", name).Set("Login1$Password", "pw").Post("Login1$LoginButton");
+            return client;
+        }
+
         private static Role Reload(Role role)
         {
             using (KCDataDataContext db = WebHelpers.CreateDataContext())
@@ -103,11 +113,8 @@ namespace NorneRia.Tests
         [Fact]
         public void RoleNoUserHasOffersNoDeleteWithoutTheDeleteRight()
         {
-            Role editor = Rows.Insert(new Role { Name = NewName("role"), CanEditRoles = true }), unused = NewRole(false);
-            string name = NewName("u");
-            Rows.Insert(new User { Username = name, Password = "pw", Enabled = true, RoleID = editor.ID });
-            HttpClient client = Web.Client();
-            FormPage.Get(client, "Login.aspx").Set("Login1$UserName", name).Set("Login1$Password", "pw").Post("Login1$LoginButton");
+            Role unused = NewRole(false);
+            HttpClient client = LogInWith(Rows.Insert(new Role { Name = NewName("role"), CanEditRoles = true }));
             FormPage page = Open(FormPage.Get(client, "ConfigRoles.aspx"), unused.Name);
             Assert.Contains("btnEdit", page.Html);
             Assert.DoesNotContain("btnEntityControlDelete", page.Html);
@@ -170,15 +177,7 @@ namespace NorneRia.Tests
         [Fact]
         public void RoleWithoutTheRightIsSentAway()
         {
-            Role role = NewRole(true);
-            string name = NewName("u");
-            using (KCDataDataContext db = WebHelpers.CreateDataContext())
-            {
-                db.Users.InsertOnSubmit(new User { Username = name, Password = "pw", Enabled = true, RoleID = role.ID });
-                db.SubmitChanges();
-            }
-            HttpClient client = Web.Client();
-            FormPage.Get(client, "Login.aspx").Set("Login1$UserName", name).Set("Login1$Password", "pw").Post("Login1$LoginButton");
+            HttpClient client = LogInWith(NewRole(true));
             Assert.Contains("ManagerControl.aspx", FormPage.Get(client, "ConfigReportSchedule.aspx").Url);
             Assert.Contains("ManagerControl.aspx", FormPage.Get(client, "ConfigRoles.aspx").Url);
         }

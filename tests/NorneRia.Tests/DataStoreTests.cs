@@ -76,13 +76,14 @@ namespace NorneRia.Tests
         [Fact]
         public void QueueRoleListKeepsTheDistinctTwelveCharacterValues()
         {
+            const string roles = "SELECT [Reference] FROM [dbo].[DataStoreRecord] ORDER BY [ID]";
             SqlDataStore db = (SqlDataStore)DatabaseFactory.Create("QUEUE", Queue);
-            db.Configure(Queue, "", "", "", "SELECT [Reference] FROM [dbo].[DataStoreRecord] ORDER BY [ID]", "");
+            db.Configure(Queue, "", "", "", roles, "");
             Assert.Equal(new[] { "ROLE00000001", "ROLE00000002" }, db.GetRoleNames());
             // A read that fails on a missing column leaves no reader open to block the next one.
             db.Configure(Queue, "", "", "", "SELECT [Reference], [ID] FROM [dbo].[DataStoreRecord]", "");
             Assert.Empty(db.GetRoleNames());
-            db.Configure(Queue, "", "", "", "SELECT [Reference] FROM [dbo].[DataStoreRecord] ORDER BY [ID]", "");
+            db.Configure(Queue, "", "", "", roles, "");
             Assert.Equal(new[] { "ROLE00000001", "ROLE00000002" }, db.GetRoleNames());
         }
 

@@ -127,23 +127,28 @@ namespace NorneRia.Tests
             Assert.False(LoggedIn(FormPage.Get(Web.Client(), "Login")));
         }
 
+        private static AuthenticationHeaderValue Basic(string credentials)
+        {
+            return new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(credentials)));
+        }
+
         [Fact]
         public void BasicAuthRefusesWrongCredentialsAndPassesRightOnes()
         {
             HttpClient client = Web.Client();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:wrong")));
+            client.DefaultRequestHeaders.Authorization = Basic("admin:wrong");
             HttpResponseMessage refused = client.GetAsync("Default.aspx").Result;
             Assert.Equal(401, (int)refused.StatusCode);
             Assert.Contains("Basic", refused.Headers.WwwAuthenticate.ToString());
 
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:admin")));
+            client.DefaultRequestHeaders.Authorization = Basic("admin:admin");
             Assert.Equal(200, (int)client.GetAsync("Default.aspx").Result.StatusCode);
 
             // A hashed stored password is checked as the log-in page checks it, not compared as it is.
             User hashed = NewUser(PasswordHasher.HashPassword("right"));
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(hashed.Username + ":right")));
+            client.DefaultRequestHeaders.Authorization = Basic(hashed.Username + ":right");
             Assert.Equal(200, (int)client.GetAsync("Default.aspx").Result.StatusCode);
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(hashed.Username + ":" + hashed.Password)));
+            client.DefaultRequestHeaders.Authorization = Basic(hashed.Username + ":" + hashed.Password);
             Assert.Equal(401, (int)client.GetAsync("Default.aspx").Result.StatusCode);
         }
 
