@@ -5,7 +5,7 @@ using Utility;
 
 /// <summary>
 /// Wraps one OracleConnection that callers open, query and close; every member uses the same conn,
-/// so calls must follow Open3 or Open2.
+/// so calls must follow Open.
 /// </summary>
 internal class OracleDatabase : DatabaseBase
 {
@@ -65,7 +65,7 @@ internal class OracleDatabase : DatabaseBase
     /// Reuses an already open connection instead of creating a second one; any failure is logged
     /// and reported as false, never thrown.
     /// </summary>
-    public bool Open3()
+    public bool Open()
     {
         try
         {
@@ -88,16 +88,16 @@ internal class OracleDatabase : DatabaseBase
     }
 
     /// <summary>
-    /// Stores the string before opening, so a later Open3 with no argument reconnects to the same
+    /// Stores the string before opening, so a later Open with no argument reconnects to the same
     /// database.
     /// </summary>
-    public bool Open2(String connectionString)
+    public bool Open(String connectionString)
     {
         ConnectionString = connectionString;
-        return Open3();
+        return Open();
     }
 
-    public override bool Connect(String connectionString) { return Open2(connectionString); }
+    public override bool Connect(String connectionString) { return Open(connectionString); }
 
     public override bool IsConnected { get { return IsOpen; } }
 
@@ -117,7 +117,7 @@ internal class OracleDatabase : DatabaseBase
     /// Safe to call repeatedly: a null or already closed connection skips Close, and conn is reset
     /// to null so IsOpen reports false afterwards.
     /// </summary>
-    public void Close2()
+    public void Close()
     {
         try
         {

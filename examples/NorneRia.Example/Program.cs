@@ -37,7 +37,7 @@ internal static class Program
         Console.WriteLine("  keys: " + string.Join(", ", ora.GetKeys()));
         Console.WriteLine("  custom:");
         ora.ExecuteCustom("Example", "custom", "", "", "", "");
-        ora.Close2();
+        ora.Close();
 
         Console.WriteLine("QUEUE");
         SqlDataStore sql = (SqlDataStore)DatabaseFactory.Create("QUEUE", queue);
