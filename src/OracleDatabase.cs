@@ -13,7 +13,7 @@ internal class OracleDatabase : DatabaseBase
     private String mSelectString;
     private String mInsertSql;
     private String mUpdateSql;
-    private String mLastLotSql;
+    private String mLookupSql;
     private String mCustomSql;
 
     private static NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
@@ -42,8 +42,8 @@ internal class OracleDatabase : DatabaseBase
     }
     public String LookupSql
     {
-        get { return mLastLotSql; }
-        set { mLastLotSql = value; }
+        get { return mLookupSql; }
+        set { mLookupSql = value; }
     }
     public String CustomSql
     {
@@ -51,13 +51,13 @@ internal class OracleDatabase : DatabaseBase
         set { mCustomSql = value; }
     }
 
-    public void Set(String connectionString, String selectString, String insertSql, String updateSql, String lastLotSql, String customSql)
+    public void Set(String connectionString, String selectString, String insertSql, String updateSql, String lookupSql, String customSql)
     {
         ConnectionString = connectionString;
         SelectSql = selectString;
         InsertSql = insertSql;
         UpdateSql = updateSql;
-        LookupSql = lastLotSql;
+        LookupSql = lookupSql;
         CustomSql = customSql;
     }
 
@@ -144,15 +144,15 @@ internal class OracleDatabase : DatabaseBase
         return new List<PageRecord>();
     }
 
-    public List<PageRecord> QueryRecords(String project, String division, String owner)
+    public List<PageRecord> QueryRecords(String project, String category, String owner)
     {
-        List<PageRecord> eapproval = new List<PageRecord>();
+        List<PageRecord> records = new List<PageRecord>();
         OracleCommand cmd = null;
         OracleDataReader reader = null;
 
         try
         {
-            _logger.Trace("실제 실행되는 설계 쿼리 : {0}, {1}, {2}", project, division, owner);
+            _logger.Trace("실제 실행되는 설계 쿼리 : {0}, {1}, {2}", project, category, owner);
 
             // Templates of five characters or fewer are treated as unset, and an empty list comes
             // back without touching the database.
@@ -162,7 +162,7 @@ internal class OracleDatabase : DatabaseBase
                 // Each key value is spliced into the SQL text with quotes doubled, e.g. O'Neil
                 // becomes O''Neil, so it stays inside a single-quoted literal.
                 Sql = Sql.Replace(Constants.PROJECT_KEY, Escape(project));
-                Sql = Sql.Replace(Constants.CATEGORY_KEY, Escape(division));
+                Sql = Sql.Replace(Constants.CATEGORY_KEY, Escape(category));
                 Sql = Sql.Replace(Constants.OWNER_KEY, Escape(owner));
                 _logger.Trace(Resource.EAPPROVEQUERY, Sql);
                 cmd = new OracleCommand(Sql, conn);
@@ -171,8 +171,8 @@ internal class OracleDatabase : DatabaseBase
 
                 while (reader.Read())
                 {
-                    _logger.Trace(Resource.COLCOLCOL);
-                    PageRecord approval = new PageRecord(project, division, owner);
+                    _logger.Trace(Resource.READROW);
+                    PageRecord record = new PageRecord(project, category, owner);
 
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
@@ -188,69 +188,69 @@ internal class OracleDatabase : DatabaseBase
                         switch (tableKey)
                         {
                             case "OWNERNAME":
-                                approval.Title = reader[i].ToString();
+                                record.Title = reader[i].ToString();
                                 break;
 
                             case "REGDATE":
-                                approval.CreatedDate = reader.GetDateTime(i);
+                                record.CreatedDate = reader.GetDateTime(i);
                                 break;
 
                             case "COMPLETEDS":
-                                approval.ModifiedDate = reader.GetDateTime(i);
+                                record.ModifiedDate = reader.GetDateTime(i);
                                 break;
 
                             case "FLOWTYPE":
-                                approval.Key = reader.GetString(i);
+                                record.Key = reader.GetString(i);
                                 break;
 
                             case "PRODUCT":
-                                approval.Category = reader.GetString(i);
+                                record.Category = reader.GetString(i);
                                 break;
 
                             case "STAGE":
-                                approval.Owner = reader.GetString(i);
+                                record.Owner = reader.GetString(i);
                                 break;
 
                             case "OPERATION":
-                                approval.Description = reader.GetString(i);
+                                record.Description = reader.GetString(i);
                                 break;
 
                             case "PACKAGE":
-                                approval.Notes = reader.GetString(i);
+                                record.Notes = reader.GetString(i);
                                 break;
 
                             case "PACKAGECODE":
-                                approval.Status = reader.GetString(i);
+                                record.Status = reader.GetString(i);
                                 break;
 
                             case "PROBERCARD":
-                                approval.Reference = reader.GetString(i);
+                                record.Reference = reader.GetString(i);
                                 break;
 
                             case "EQPNAME":
-                                approval.Comment = reader.GetString(i);
+                                record.Comment = reader.GetString(i);
                                 break;
 
                             case "SEFSEQ":
-                                approval.Summary = reader.GetString(i);
+                                record.Summary = reader.GetString(i);
                                 break;
 
                             case "SEFNAME":
-                                approval.Location = reader.GetString(i);
+                                record.Location = reader.GetString(i);
                                 break;
 
                             case "SEFSTATE":
-                                approval.Contact = reader.GetString(i);
+                                record.Contact = reader.GetString(i);
                                 break;
                         }
                     }
 
                     // Rows failing IsValid are dropped silently, so the result can be shorter than
                     // the row count.
-                    if (approval.IsValid())
+                    if (record.IsValid())
                     {
-                        _logger.Info("설계 프로젝트 정보 : 제품명: {0}, 완료일: {1}, Flow: {2}, Equip: {3}", approval.Key, approval.Category, approval.Owner, approval.Reference);
-                        eapproval.Add(approval);
+                        _logger.Info("설계 프로젝트 정보 : 제품명: {0}, 완료일: {1}, Flow: {2}, Equip: {3}", record.Key, record.Category, record.Owner, record.Reference);
+                        records.Add(record);
                     }
                 }
                 reader.Close();
@@ -272,24 +272,24 @@ internal class OracleDatabase : DatabaseBase
 
         // Errors are logged and swallowed, so an empty list means either no rows or a failed
         // query.
-        return eapproval;
+        return records;
     }
 
-    public bool Insert(String project, String division, String owner)
+    public bool Insert(String project, String category, String owner)
     {
-        return InsertQuery(mInsertSql, project, division, owner);
+        return InsertQuery(mInsertSql, project, category, owner);
     }
 
-    public bool Update(String project, String division, String owner)
+    public bool Update(String project, String category, String owner)
     {
-        return InsertQuery(mUpdateSql, project, division, owner);
+        return InsertQuery(mUpdateSql, project, category, owner);
     }
 
     /// <summary>
     /// Shared by Insert and Update; returns true when at least one row is affected, so an update
     /// matching nothing reports false with a warning.
     /// </summary>
-    private bool InsertQuery(String sql, String project, String division, String owner)
+    private bool InsertQuery(String sql, String project, String category, String owner)
     {
         try
         {
@@ -303,7 +303,7 @@ internal class OracleDatabase : DatabaseBase
 
 
             sql = sql.Replace(Constants.PROJECT_KEY, Escape(project));
-            sql = sql.Replace(Constants.CATEGORY_KEY, Escape(division));
+            sql = sql.Replace(Constants.CATEGORY_KEY, Escape(category));
             sql = sql.Replace(Constants.OWNER_KEY, Escape(owner));
 
             _logger.Trace(Resource.SEFEXECUTE, sql);
@@ -338,8 +338,8 @@ internal class OracleDatabase : DatabaseBase
     /// </summary>
     public List<String> GetKeys()
     {
-        String QueryString = mLastLotSql;
-        List<String> lotId = new List<String>();
+        String QueryString = mLookupSql;
+        List<String> keys = new List<String>();
 
         try
         {
@@ -347,7 +347,7 @@ internal class OracleDatabase : DatabaseBase
 
             while (limit == 0)
             {
-                return lotId;
+                return keys;
             }
 
             _logger.Trace(Resource.EAPPROVEQUERY, QueryString);
@@ -355,28 +355,28 @@ internal class OracleDatabase : DatabaseBase
             using (OracleDataReader reader = cmd.ExecuteReader())
             while (reader.Read())
             {
-                String _lot = "";
+                String key = "";
 
                 // A single-column result is read by position; otherwise the column named by
                 // Resource.LOTIDCOL is required.
                 if (reader.FieldCount == 1)
-                    _lot = reader[0].ToString();
+                    key = reader[0].ToString();
                 else if (reader[Resource.LOTIDCOL] != null)
-                    _lot = reader[Resource.LOTIDCOL].ToString();
+                    key = reader[Resource.LOTIDCOL].ToString();
 
-                if (_lot.Length != 12)
+                if (key.Length != 12)
                 {
                     continue;
                 }
 
                 // List.Contains makes deduplication linear per row, which is acceptable only for
                 // small result sets.
-                if (lotId.Contains(_lot))
+                if (keys.Contains(key))
                 {
                     continue;
                 }
 
-                lotId.Add(_lot);
+                keys.Add(key);
             }
         }
         catch (Exception e)
@@ -384,7 +384,7 @@ internal class OracleDatabase : DatabaseBase
             _logger.Error(e, Resource.LASTLOTREADERERR + QueryString);
         }
 
-        return lotId;
+        return keys;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace Utility
     {
         public const string ORACLEERR = "Oracle connection failed";
         public const string EAPPROVEQUERY = "Oracle query: {0}";
-        public const string COLCOLCOL = "Reading a row";
+        public const string READROW = "Reading a row";
         public const string APPROVE_SELECT_ERR = "Oracle search failed";
         public const string SEFEXECUTE = "Oracle statement: {0}";
         public const string APPROVEINSERT = "Oracle statement failed: ";
