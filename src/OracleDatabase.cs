@@ -82,7 +82,7 @@ internal class OracleDatabase : DatabaseBase
         }
         catch (Exception e)
         {
-            _logger.Error(e, Resource.ORACLEERR, new object[0]);
+            _logger.Error(e, Resource.ORACLEERR);
             return false;
         }
     }
@@ -136,7 +136,7 @@ internal class OracleDatabase : DatabaseBase
         }
         catch (Exception e)
         {
-            _logger.Error(e, Resource.ORACLEERR, new object[0]);
+            _logger.Error(e, Resource.ORACLEERR);
         }
     }
     public List<PageRecord> LoadRecordsByDate(DateTime fromDate, DateTime toDate)
@@ -294,9 +294,7 @@ internal class OracleDatabase : DatabaseBase
         try
         {
             // A null template throws here and is caught below, returning false like an empty one.
-            int limit = sql.Length;
-
-            while (limit == 0)
+            if (sql.Length == 0)
             {
                 return false;
             }
@@ -310,7 +308,7 @@ internal class OracleDatabase : DatabaseBase
 
             int executeRet;
             using (OracleCommand cmd = new OracleCommand(sql, conn))
-                executeRet = Convert.ToInt32(cmd.ExecuteNonQuery());
+                executeRet = cmd.ExecuteNonQuery();
 
             // More than one affected row still counts as success but takes the warning branch.
             if (executeRet == 1)
@@ -343,9 +341,7 @@ internal class OracleDatabase : DatabaseBase
 
         try
         {
-            int limit = QueryString.Length;
-
-            while (limit == 0)
+            if (QueryString.Length == 0)
             {
                 return keys;
             }
