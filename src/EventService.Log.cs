@@ -29,7 +29,7 @@ internal class LogEntry
 
     public Registration RegistrationRecord { get; set; }
 
-    public byte AlertLevel => (Filter == null ? (byte)0 : (byte) Filter.AlertLevel);
+    public byte AlertLevel => (Filter == null ? (byte)0 : Filter.AlertLevel);
 
     public bool HasRecord => EventRecord != null || RegistrationRecord != null;
 
@@ -125,7 +125,7 @@ internal static partial class EventService
                     SolviRioID = evt.SolviRioID,
                     KCEventType = (byte)evt.LogType,
                     LogMessage = evt.LogMessage,
-                    InternalIndex = (int)evt.InternalIndex,
+                    InternalIndex = evt.InternalIndex,
                     AlertLevel = evt.AlertLevel
                 };
                 evt.RegistrationRecord = evtR;
@@ -146,7 +146,7 @@ internal static partial class EventService
                     SolviRioID = evt.SolviRioID,
                     KCEventType = (byte)evt.LogType,
                     LogMessage = evt.LogMessage,
-                    InternalIndex = (int)evt.InternalIndex,
+                    InternalIndex = evt.InternalIndex,
                     AlertLevel = evt.AlertLevel
 
                 };
@@ -269,13 +269,13 @@ internal static partial class EventService
         {
             ActiveDays f2 = ActiveDays.Sunday;
             var now = DateTime.Now;
-            DateTime dtTheSunday = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
+            DateTime dtToday = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
 
             // Busquem, des d'avui i en els 7 dies següents, el primer dia que no estigui marcat
             for (int i = 0; i < 7; i++)
             {
                 // Avui als tants 0
-                DateTime dtCCDay = new DateTime(dtTheSunday.Year, dtTheSunday.Month, dtTheSunday.Day, 0, 0, 0).AddDays(i);
+                DateTime dtCCDay = new DateTime(dtToday.Year, dtToday.Month, dtToday.Day, 0, 0, 0).AddDays(i);
 
                 switch (dtCCDay.DayOfWeek)
                 {
