@@ -7,7 +7,7 @@ using NorneRia.Classes;
 internal partial class LoginSession
 {
     private int _UserID;
-    private string _FullName;
+    private string _Description;
 
     public int UserId
     {
@@ -17,8 +17,8 @@ internal partial class LoginSession
 
     public string Description
     {
-        get { return _FullName; }
-        set { _FullName = value; }
+        get { return _Description; }
+        set { _Description = value; }
     }
 
     public LoginSession()
@@ -84,25 +84,21 @@ internal partial class LoginSession
                 if (sCookieText.Contains(keySeparatorSPL))
                 {
                     // Matxaquem primer l'UserID
-                    UserKey userForValidation = new UserKey();
+                    int userID = 0;
                     KCDataDataContext l2sContext = WebHelpers.CreateDataContext();
 
                     string sUserID = sCookieText.Substring(0, sCookieText.IndexOf(keySeparatorSPL));
-                    userForValidation.Id = 0;
 
-                    int.TryParse(sUserID, out userForValidation.Id);
+                    int.TryParse(sUserID, out userID);
 
                     // Busquem la resta de dades i la passwordHashada
                     string sPassword = sCookieText.Substring(sCookieText.IndexOf(keySeparatorSPL) + keySeparatorSPL.Length);
 
-                    var oCurrentUser = l2sContext.Users.Where(u => u.ID == userForValidation.Id).FirstOrDefault();
+                    var oCurrentUser = l2sContext.Users.Where(u => u.ID == userID).FirstOrDefault();
 
                     if (oCurrentUser != null)
                     {
-                        string currerntCookieUserPass = oCurrentUser.Password;
-                        string inputCookieUserPass = sPassword;
-
-                        if (PasswordHasher.VerifyPassword(currerntCookieUserPass, inputCookieUserPass))
+                        if (PasswordHasher.VerifyPassword(oCurrentUser.Password, sPassword))
                         {
                             session.UserId = oCurrentUser.ID;
                             session.Description = oCurrentUser.Description;
@@ -119,10 +115,5 @@ internal partial class LoginSession
         }
 
         return session;
-    }
-
-    private sealed class UserKey
-    {
-        public int Id;
     }
 }
