@@ -55,11 +55,11 @@ internal static class PasswordHasher
             // Extraiem la sal del password, saltant-nos el prefix
             if ((hashedPassword.StartsWith(KCWMSecurityHash.PrefixSPL)))
             {
-                byte[] s1 = Convert.FromBase64String(hashedPassword.Substring(4));
-                byte[] s = new byte[8];
+                byte[] saltAndHash = Convert.FromBase64String(hashedPassword.Substring(4));
+                byte[] salt = new byte[8];
 
-                System.Buffer.BlockCopy(s1, 0, s, 0, s.Length);
-                return (HashWithSalt(s, testValue) == hashedPassword);
+                System.Buffer.BlockCopy(saltAndHash, 0, salt, 0, salt.Length);
+                return (HashWithSalt(salt, testValue) == hashedPassword);
             }
             else
             {
