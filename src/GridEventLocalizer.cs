@@ -29,9 +29,8 @@ internal static class GridEventLocalizer
                 for (int i = 0; i < gridEvents.Columns.Count; i++)
                 {
                     // A row with one cell or fewer, such as an empty-data row, is left unchanged.
-                    int j = e.Row.Cells.Count;
                     // Template and button fields have no data field and are passed over.
-                    if (j > 1 && (gridEvents.Columns[i] as BoundField)?.DataField == eventColumnName)
+                    if (e.Row.Cells.Count > 1 && (gridEvents.Columns[i] as BoundField)?.DataField == eventColumnName)
                     {
                         // An empty cell keeps its empty text rather than becoming "Unknown error".
                         if (e.Row.Cells[i].Text.Length > 0)
