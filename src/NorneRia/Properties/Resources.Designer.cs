@@ -49,7 +49,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap01 {
+        internal static System.Drawing.Bitmap AddressBookX32 {
             get {
                 object obj = ResourceManager.GetObject("AddressBookX32", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -59,7 +59,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap02 {
+        internal static System.Drawing.Bitmap AddressCardX32 {
             get {
                 object obj = ResourceManager.GetObject("AddressCardX32", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -69,7 +69,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap03 {
+        internal static System.Drawing.Bitmap Authentication {
             get {
                 object obj = ResourceManager.GetObject("Authentication", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -79,7 +79,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap04 {
+        internal static System.Drawing.Bitmap ButtonSystemA200x35 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemA200x35", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -89,7 +89,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap05 {
+        internal static System.Drawing.Bitmap ButtonSystemB16x16 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemB16x16", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -99,7 +99,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap06 {
+        internal static System.Drawing.Bitmap ButtonSystemC12x16 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemC12x16", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -109,7 +109,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap07 {
+        internal static System.Drawing.Bitmap ButtonSystemD300x35 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemD300x35", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -119,7 +119,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap08 {
+        internal static System.Drawing.Bitmap ButtonSystemE10x10 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemE10x10", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -129,7 +129,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap09 {
+        internal static System.Drawing.Bitmap ButtonSystemF35x35 {
             get {
                 object obj = ResourceManager.GetObject("ButtonSystemF35x35", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -139,7 +139,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap10 {
+        internal static System.Drawing.Bitmap Cubicles_Shelves {
             get {
                 object obj = ResourceManager.GetObject("Cubicles-Shelves", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -149,7 +149,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap11 {
+        internal static System.Drawing.Bitmap Documents {
             get {
                 object obj = ResourceManager.GetObject("Documents", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -159,7 +159,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap12 {
+        internal static System.Drawing.Bitmap Files {
             get {
                 object obj = ResourceManager.GetObject("Files", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -169,7 +169,7 @@ namespace NorneRia.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap ResourceBitmap13 {
+        internal static System.Drawing.Bitmap Users {
             get {
                 object obj = ResourceManager.GetObject("Users", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
