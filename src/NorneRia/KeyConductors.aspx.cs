@@ -926,13 +926,13 @@ namespace NorneRia
 
             if (kc_kc_KeyChain != null)
             {
-                var intParse = int.Parse(ddlPosition.SelectedValue);
+                var newSlotNumber = int.Parse(ddlPosition.SelectedValue);
 
                 var existingSlotNumber = kc_kc_KeyChain.Slot.Value;
 
-                if (intParse != existingSlotNumber)
+                if (newSlotNumber != existingSlotNumber)
                 {
-                    kc_kc_KeyChain.Slot = intParse;
+                    kc_kc_KeyChain.Slot = newSlotNumber;
 
                     _DB.SubmitChanges();
 
@@ -971,10 +971,10 @@ namespace NorneRia
             // KC
             lblPosKeyConductor.Text = kc.Name;
 
-            var kCnam = _DB.KeyChains.FirstOrDefault(x => x.ID == kc_kc_KeyChain.KeyChain_ID);
+            var keyChain = _DB.KeyChains.FirstOrDefault(x => x.ID == kc_kc_KeyChain.KeyChain_ID);
 
             // KCKC
-            lblPosSolviRio.Text = kCnam.Description;
+            lblPosSolviRio.Text = keyChain.Description;
 
             var freeSlots = from kckc in _DB.Bound_KeyConductor_KeyChains
                             where (kckc.KeyConductor_ID == kc.ID) && kckc.Slot.HasValue
