@@ -372,10 +372,10 @@ namespace NorneRia
                 ddlMasterKeyConductor.Items.Add(new ListItem(Localizer.ml_string(170, "Master KeyConductor Comparison"), ((int)KCEnums.CopType.MasterComparison).ToString()));
                 ddlMasterKeyConductor.Items.Add(new ListItem("Special KeyConductor for KeyMapping ", ((int)KCEnums.CopType.KeyMappingPackage).ToString()));
 
-                int masterKeyConductorID = 0;
-                int.TryParse(hdnMasterKeyConductor.Value, out masterKeyConductorID);
+                int masterKeyConductorIndex = 0;
+                int.TryParse(hdnMasterKeyConductor.Value, out masterKeyConductorIndex);
 
-                ddlMasterKeyConductor.SelectedIndex = masterKeyConductorID;
+                ddlMasterKeyConductor.SelectedIndex = masterKeyConductorIndex;
             }
 
             //======================
@@ -398,10 +398,10 @@ namespace NorneRia
                 ddlOpenKeyCardMode.Items.Add(new ListItem(Localizer.ml_string(1235, "Verify and Cancel Mode"), Convert.ToInt32(KCEnums.OpenKeyCardMode.VerifyAndCancel).ToString()));
                 ddlOpenKeyCardMode.Items.Add(new ListItem(Localizer.ml_string(1237, "Verify and Cancel and Update Mode"), Convert.ToInt32(KCEnums.OpenKeyCardMode.VerifyAndCancelAndUpdate).ToString()));
 
-                int maxNumberOfUsesTimeFrameOpenCardMode = 0;
-                int.TryParse(hdnOpenKeyCardMode.Value, out maxNumberOfUsesTimeFrameOpenCardMode);
+                int openKeyCardModeIndex = 0;
+                int.TryParse(hdnOpenKeyCardMode.Value, out openKeyCardModeIndex);
 
-                ddlOpenKeyCardMode.SelectedIndex = maxNumberOfUsesTimeFrameOpenCardMode;
+                ddlOpenKeyCardMode.SelectedIndex = openKeyCardModeIndex;
             }
 
             //======================
