@@ -619,7 +619,7 @@ namespace NorneRia
                             Bound_KeyConductor_KeyChain newBoundKCKC = new Bound_KeyConductor_KeyChain();
                             newBoundKCKC.KeyChain_ID = actKeyID;
                             newBoundKCKC.KeyConductor_ID = copID;
-                            newBoundKCKC.Slot = (int)nextFreeSlot;
+                            newBoundKCKC.Slot = nextFreeSlot;
 
                             _DB.Bound_KeyConductor_KeyChains.InsertOnSubmit(newBoundKCKC);
                         }
@@ -666,7 +666,7 @@ namespace NorneRia
                     Bound_KeyConductor_KeyChain newBoundKCKC = new Bound_KeyConductor_KeyChain();
                     newBoundKCKC.KeyChain_ID = actKeyID;
                     newBoundKCKC.KeyConductor_ID = newKCID;
-                    newBoundKCKC.Slot = (int)nextFreeSlot;
+                    newBoundKCKC.Slot = nextFreeSlot;
 
                     _DB.Bound_KeyConductor_KeyChains.InsertOnSubmit(newBoundKCKC);
                 }
