@@ -987,7 +987,7 @@ namespace NorneRia
 
             //Insgesamt 15x12 Zeilen sind möglich -Stand 06.10.2014
             if (kc.Slots > 180)
-                anzRei = (kc.InterfaceType == 1) ? 180 : 756;
+                anzRei = (kc.InterfaceType == (int)KCEnums.InterfaceType.TCP) ? 180 : 756;
 
             for (int i = 1; i <= anzRei; i++)
             {
