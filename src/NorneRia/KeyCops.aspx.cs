@@ -625,12 +625,12 @@ namespace NorneRia
                 // user selected any groups?
                 if (cblBoundGroupKeyChain != null)
                 {
-                    foreach (ListItem selItemBoundSite in cblBoundGroupKeyChain.Items)
+                    foreach (ListItem selItemGroup in cblBoundGroupKeyChain.Items)
                     {
                         // if box is selected, add group
-                        if (selItemBoundSite.Selected)
+                        if (selItemGroup.Selected)
                         {
-                            int iSelected = int.Parse(selItemBoundSite.Value);
+                            int iSelected = int.Parse(selItemGroup.Value);
 
                             Bound_KeyChain_Group myGroupKC = new Bound_KeyChain_Group();
                             myGroupKC.Group_ID = iSelected;
