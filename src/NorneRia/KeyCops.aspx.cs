@@ -364,10 +364,10 @@ namespace NorneRia
             this.grdKeyCops.DataBind();
         }
 
-        // Set actions to perform when site group changes
+        // Show the selected key chain in the form
         protected void grdKeyCops_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Choosing a grid row swaps to the form in ReadOnly mode. The form presumably reads
+            // Choosing a grid row swaps to the form in ReadOnly mode. The form reads
             // the row by the grid's selected key through its data source.
             this.pnlGrid.Visible = false;
             this.fvwSolviRio.Visible = true;
