@@ -30,11 +30,11 @@ namespace NorneRia
         {
             _log.Info("Entering Page_Load");
 
-            IKCMasterPage test = (IKCMasterPage)Page.Master;
-            database = test.Database;
-            databaseSettings = test.DatabaseSettings;
-            currentUser = test.CurrentUser;
-            currentUserRole = test.CurrentUserRole;
+            IKCMasterPage master = (IKCMasterPage)Page.Master;
+            database = master.Database;
+            databaseSettings = master.DatabaseSettings;
+            currentUser = master.CurrentUser;
+            currentUserRole = master.CurrentUserRole;
             // Permission is checked before any data is loaded for the page.
             WebHelpers.HasPermission(database, currentUserRole, RolePermission.CanViewStatus);
 
@@ -435,36 +435,36 @@ namespace NorneRia
                 {
                     case SlotStatus.Unknown:
                         lblCurrentLocation.Text = "";
-                        tu(false);
+                        ShowRemoteRelease(false);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(309, "Disabled");
                         break;
                     case SlotStatus.In:
                         lblCurrentLocation.Text = "";
-                        tu(true);
+                        ShowRemoteRelease(true);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2421, "In");
                         break;
                     case SlotStatus.Out:
                         lblCurrentLocation.Text = string.Format(MultiLang.Localizer.ml_string(383, "Currently out at: {0} ({1})"), Slot.PickedByUser, Slot.Picked);
-                        tu(false);
+                        ShowRemoteRelease(false);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2422, "Out");
                         break;
                     case SlotStatus.InElsewhere:
                         lblCurrentLocation.Text = string.Format(MultiLang.Localizer.ml_string(2507, "Key is located at: {0}"), Slot.KeyConductorName);
-                        tu(false);
+                        ShowRemoteRelease(false);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2508, "Out (elsewhere)");
                         break;
                     case SlotStatus.Reserved:
                         lblDetailsReservation.Text = string.Format(MultiLang.Localizer.ml_string(384, "Reserved by {0}: {1} - {2}"), Slot.ReservationByUser, Slot.ReservationStart, Slot.ReservationEnd);
-                        tu(true);
+                        ShowRemoteRelease(true);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2423, "Reserved");
                         break;
                     case SlotStatus.Disabled:
                         lblDetailsReservation.Text = "";
-                        tu(false);
+                        ShowRemoteRelease(false);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2509, "Key is disabled");
                         break;
                     default:
-                        tu(false);
+                        ShowRemoteRelease(false);
                         lblDetailsStatus.Text = MultiLang.Localizer.ml_string(2424, "????");
                         break;
                 }
@@ -507,7 +507,7 @@ namespace NorneRia
                 }
                 hdnSolviRioID.Value += SlotInfo.SolviRioID.ToString() + ",";
             }
-            tu(RemoveEnabled);
+            ShowRemoteRelease(RemoveEnabled);
 
             pnlSlotDetails_ModalPopupExtender.Show();
         }
@@ -525,7 +525,7 @@ namespace NorneRia
             }
         }
 
-        private void tu(bool enable)
+        private void ShowRemoteRelease(bool enable)
         {
             bool show = enable && currentUserRole.CanRemoteRelease;
             lblRemoteRelease.Visible = show;
