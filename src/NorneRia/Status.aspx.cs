@@ -137,7 +137,7 @@ namespace NorneRia
 
                         // This is called after filtering is already done inside GetSlotStatusList,
                         // which adds only slots that meet the search text.
-                        DeleteSearchCriteria(ref SlotStatusList);
+                        ApplySearchCriteria(ref SlotStatusList);
 
                         SetSlotStatus(SlotStatusList);
                     }
@@ -176,7 +176,7 @@ namespace NorneRia
             return _retVal;
         }
 
-        private void DeleteSearchCriteria(ref List<SingleSlotStatus> SlotStatusList)
+        private void ApplySearchCriteria(ref List<SingleSlotStatus> SlotStatusList)
         {
             SlotStatusList.RemoveAll(s => !IsSlotStatusMeetSearchCriteria(this.txtSearch.Text, s));
         }
@@ -229,16 +229,16 @@ namespace NorneRia
 
         private void SetSlotRows(int slots)
         {
-            // Rows hold 12 slots each and a partial last row is shown too: 30 slots gives d = 3, so
-            // rows 1-3 show. More than 180 slots still caps at the 15 rows below.
-            int d = (int)Math.Ceiling((double)slots / 12.0);
+            // Rows hold 12 slots each and a partial last row is shown too: 30 slots gives
+            // visibleRows = 3, so rows 1-3 show. More than 180 slots still caps at the 15 rows below.
+            int visibleRows = (int)Math.Ceiling(slots / 12.0);
 
             SingleRow[] Rows = { SingleRow1, SingleRow2, SingleRow3, SingleRow4, SingleRow5, SingleRow6, SingleRow7, SingleRow8, SingleRow9, SingleRow10, SingleRow11, SingleRow12, SingleRow13, SingleRow14, SingleRow15 };
             for (int i = 0; i < 15; i++)
             {
                 bool Visible = false;
                 // A row is visible when the slots reach into it.
-                if (d > i                  ) Visible = true;
+                if (visibleRows > i) Visible = true;
 
                 Rows[i].Visible = Visible;
             }
