@@ -78,7 +78,7 @@ namespace NorneRia
 
             var lstKeyConductors = from kc in db.KeyConductors
                                    where kc.Enabled == true &&
-                                          kc.InterfaceType == 2 &&
+                                          kc.InterfaceType == (int)KCEnums.InterfaceType.Application &&
                                           kc.SiteID != null &&
                                           intSites.Contains((int)kc.SiteID)                                   
                                    orderby kc.Name

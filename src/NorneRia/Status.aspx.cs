@@ -186,8 +186,8 @@ namespace NorneRia
             //By default we don't want to show the error message
             bool ShowErrorMessage = false;
 
-            // Only interface type 1 reports a live view, so other types never show the warning.
-            if (KeyConductor.InterfaceType == 1)
+            // Only the TCP interface reports a live view, so other types never show the warning.
+            if (KeyConductor.InterfaceType == (int)KCEnums.InterfaceType.TCP)
             {
                 if (KeyConductor.LastLiveView == null)
                 {
