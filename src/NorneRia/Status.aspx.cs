@@ -675,25 +675,17 @@ namespace NorneRia
             string NewCulture = (string)Session["Culture"];
             if (NewCulture != null)
             {
-                string culture = NewCulture;
-                if (culture != null)
+                if (NewCulture.Length > 0)
                 {
-                    if (culture.Length > 0)
-                    {
-                        this.Page.Culture = culture;
-                    }
+                    this.Page.Culture = NewCulture;
                 }
             }
             string NewCultureUI = (string)Session["CultureUI"];
             if (NewCultureUI != null)
             {
-                string cultureUI = NewCultureUI;
-                if (cultureUI != null)
+                if (NewCultureUI.Length > 0)
                 {
-                    if (cultureUI.Length > 0)
-                    {
-                        this.Page.UICulture = cultureUI;
-                    }
+                    this.Page.UICulture = NewCultureUI;
                 }
             }
         }
