@@ -387,7 +387,6 @@ namespace NorneRia
 
         protected void SingleSlot_Click(object sender, EventArgs e)
         {
-            SingleSlot ss = sender as SingleSlot;
         }
 
         protected void btnShowInfo_Click(object sender, EventArgs e)
