@@ -22,8 +22,8 @@ namespace NorneRia
         private static NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
         private static readonly string datetimeformat_long24h = EncodedStringTable.GetEntry(27831);
-        private static readonly string ui_hidden_SiteID = EncodedStringTable.GetEntry(21933);
-        private static readonly string ui_chk_SyncSite = EncodedStringTable.GetEntry(21917);
+        private static readonly string ui_hidden_KeyConductorID = EncodedStringTable.GetEntry(21933);
+        private static readonly string ui_chk_SyncKeyConductor = EncodedStringTable.GetEntry(21917);
         private static readonly string cnt_null_string = EncodedStringTable.GetEntry(24870);
         private static readonly string txt_sync_default = EncodedStringTable.GetEntry(30654);
         private static readonly string img_syncnotrequired = EncodedStringTable.GetEntry(28220);
@@ -33,7 +33,7 @@ namespace NorneRia
         private static readonly string img_sync_12px = EncodedStringTable.GetEntry(30180);
         private static readonly string img_overdue_12px = EncodedStringTable.GetEntry(30011);
 
-        List<int> lockedSitesList = new List<int>();
+        List<int> lockedKeyConductorsList = new List<int>();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -53,7 +53,7 @@ namespace NorneRia
                 // On postback, record which rows were ticked before a timer rebind replaces the
                 // items. Page_Load runs before the Tick and Click handlers, so the list is ready
                 // when rows are rebound.
-                getLockedSitesList();
+                getLockedKeyConductorsList();
             }
         }
 
@@ -61,53 +61,53 @@ namespace NorneRia
         /// Collects IDs of rows that have a positive parsed ID and a ticked checkbox. A missing
         /// control or an unparsable value yields 0 or unticked, and that row is skipped.
         /// </summary>
-        private void getLockedSitesList()
+        private void getLockedKeyConductorsList()
         {
-            lockedSitesList.Clear();
+            lockedKeyConductorsList.Clear();
 
             foreach (RepeaterItem row in rptSync.Items)
             {
-                var hiddenFieldSiteID = (HiddenField)row.FindControl(ui_hidden_SiteID);
-                var chkSyncSite = (CheckBox)row.FindControl(ui_chk_SyncSite);
+                var hiddenFieldKeyConductorID = (HiddenField)row.FindControl(ui_hidden_KeyConductorID);
+                var chkSyncKeyConductor = (CheckBox)row.FindControl(ui_chk_SyncKeyConductor);
 
-                int siteID = 0;
+                int keyConductorID = 0;
                 bool isChecked = false;
-                if (hiddenFieldSiteID != null)
+                if (hiddenFieldKeyConductorID != null)
                 {
-                    // If TryParse fails, siteID is set to 0, which the siteID > 0 check then
-                    // excludes.
-                    int.TryParse(hiddenFieldSiteID.Value ?? cnt_null_string, out siteID);
+                    // If TryParse fails, keyConductorID is set to 0, which the keyConductorID > 0
+                    // check then excludes.
+                    int.TryParse(hiddenFieldKeyConductorID.Value ?? cnt_null_string, out keyConductorID);
                 }
 
-                if (chkSyncSite != null)
+                if (chkSyncKeyConductor != null)
                 {
-                    isChecked = chkSyncSite.Checked;
+                    isChecked = chkSyncKeyConductor.Checked;
                 }
 
-                if (siteID > 0 && isChecked)
+                if (keyConductorID > 0 && isChecked)
                 {
-                    lockedSitesList.Add(siteID);
+                    lockedKeyConductorsList.Add(keyConductorID);
                 }
             }
         }
 
         protected void rptSync_ItemDataBound(object sender, RepeaterItemEventArgs e)
         {
-            HiddenField hiddenFieldSiteID = (HiddenField)e.Item.FindControl(ui_hidden_SiteID);
-            CheckBox chkSyncSite = (CheckBox)e.Item.FindControl(ui_chk_SyncSite);
-            int siteID = 0;
+            HiddenField hiddenFieldKeyConductorID = (HiddenField)e.Item.FindControl(ui_hidden_KeyConductorID);
+            CheckBox chkSyncKeyConductor = (CheckBox)e.Item.FindControl(ui_chk_SyncKeyConductor);
+            int keyConductorID = 0;
 
-            if (hiddenFieldSiteID != null)
+            if (hiddenFieldKeyConductorID != null)
             {
-                int.TryParse(hiddenFieldSiteID.Value ?? cnt_null_string, out siteID);
+                int.TryParse(hiddenFieldKeyConductorID.Value ?? cnt_null_string, out keyConductorID);
             }
 
-            if (chkSyncSite != null)
+            if (chkSyncKeyConductor != null)
             {
                 if (!IsPostBack)
                 {
                     // On first load every row starts ticked.
-                    chkSyncSite.Checked = true;
+                    chkSyncKeyConductor.Checked = true;
                 }
                 else
                 {
@@ -115,7 +115,7 @@ namespace NorneRia
                     // On a rebind during postback, each row's tick is restored from the list
                     // gathered in Page_Load. Without this the timer refresh would reset the user's
                     // selection.
-                    chkSyncSite.Checked = lockedSitesList.Contains(siteID);
+                    chkSyncKeyConductor.Checked = lockedKeyConductorsList.Contains(keyConductorID);
                 }
             }
         }
@@ -129,28 +129,28 @@ namespace NorneRia
         {
             try
             {
-                List<int> changedSites = new List<int>();
+                List<int> changedKeyConductors = new List<int>();
 
                 foreach (RepeaterItem row in rptSync.Items)
                 {
-                    var hiddenFieldSiteID = (HiddenField)row.FindControl(ui_hidden_SiteID);
-                    var chkSyncSite = (CheckBox)row.FindControl(ui_chk_SyncSite);
+                    var hiddenFieldKeyConductorID = (HiddenField)row.FindControl(ui_hidden_KeyConductorID);
+                    var chkSyncKeyConductor = (CheckBox)row.FindControl(ui_chk_SyncKeyConductor);
 
-                    int siteID = 0;
+                    int keyConductorID = 0;
                     bool isChecked = false;
-                    if (hiddenFieldSiteID != null)
+                    if (hiddenFieldKeyConductorID != null)
                     {
-                        int.TryParse(hiddenFieldSiteID.Value ?? cnt_null_string, out siteID);
+                        int.TryParse(hiddenFieldKeyConductorID.Value ?? cnt_null_string, out keyConductorID);
                     }
 
-                    if (chkSyncSite != null)
+                    if (chkSyncKeyConductor != null)
                     {
-                        isChecked = chkSyncSite.Checked;
+                        isChecked = chkSyncKeyConductor.Checked;
                     }
 
-                    if (siteID > 0 && isChecked)
+                    if (keyConductorID > 0 && isChecked)
                     {
-                        changedSites.Add(siteID);
+                        changedKeyConductors.Add(keyConductorID);
                     }
                 }
 
@@ -163,7 +163,7 @@ namespace NorneRia
                 var kcToSync = from kc in db.KeyConductors
                                where kc.Enabled == true &&
                                      kc.InterfaceType == (int)KCEnums.InterfaceType.TCP &&
-                                     changedSites.Contains(kc.ID) &&
+                                     changedKeyConductors.Contains(kc.ID) &&
                                      kc.SiteID.HasValue &&
                                      userBoundSites.Contains(kc.SiteID.Value)
                                select kc;
