@@ -183,7 +183,7 @@ namespace NorneRia
             }
             catch (Exception ex)
             {
-                logger.Error(ex, "Error while enabling KeyConductor for sync", new object[0]);
+                logger.Error(ex, "Error while enabling KeyConductor for sync");
             }
         }
 
