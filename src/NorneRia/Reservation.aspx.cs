@@ -97,8 +97,7 @@ namespace NorneRia
                 if (_Role.CanViewAllReservations)
                     cmbUser.Items.Add(new ListItem(MultiLang.Localizer.ml_string(2350, "All Users"), "-1"));
 
-                System.Data.Linq.Table<NorneRia.Classes.User> users = _kcData.Users;
-                foreach (User u in users.Where<User>(p => p.Enabled == true).OrderBy<User, string>(p => p.Description))
+                foreach (User u in _kcData.Users.Where(p => p.Enabled == true).OrderBy(p => p.Description))
                 {
                     string visiblename = "";
                     if (u.UserID.HasValue)
@@ -468,20 +467,17 @@ namespace NorneRia
         {
             string pageLang = (string)Session["CurrentCulture"];
             string siteLang = (string)Session["CurrentUICulture"];
-            string lang = pageLang;
 
-            if (lang != null)
+            if (pageLang != null)
             {
-                if (lang.Length > 0)
-                    this.Page.Culture = lang;
+                if (pageLang.Length > 0)
+                    this.Page.Culture = pageLang;
             }
 
-            lang = siteLang;
-
-            if (lang != null)
+            if (siteLang != null)
             {
-                if (lang.Length > 0)
-                    this.Page.UICulture = lang;
+                if (siteLang.Length > 0)
+                    this.Page.UICulture = siteLang;
             }
         }
 
