@@ -747,9 +747,9 @@ namespace NorneRia
                 lblReportKeysReturnedTotal.Text = lstReportKeysReturned.Items.Count.ToString();
 
                 // AutoPrint setting for the report.
-                hdnReportAutoPrint.Value = (string)dbSettings.Get(DBSetting.RegMgrAutoPrintReport);
+                hdnReportAutoPrint.Value = dbSettings.Get(DBSetting.RegMgrAutoPrintReport);
 
-                if ((string)dbSettings.Get(DBSetting.RegMgrSendReportByEmail) == ItemState.Enabled)
+                if (dbSettings.Get(DBSetting.RegMgrSendReportByEmail) == ItemState.Enabled)
                 {
                     StringBuilder msgContents = new StringBuilder();
                     HtmlTextWriter htmlWriter = new HtmlTextWriter(new System.IO.StringWriter(msgContents));
