@@ -16,7 +16,7 @@ namespace NorneRia
         private KCDataDataContext db;
         private DBSettings dbSettings;
         private User user;
-        private Role roleType;
+        private Role role;
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -25,7 +25,7 @@ namespace NorneRia
             dbSettings = master.DatabaseSettings;
 
             user = master.CurrentUser;
-            roleType = master.CurrentUserRole;
+            role = master.CurrentUserRole;
 
             lblLoginName.Text = user.Username;
             pnlLoggedIn.Visible = user.ID > 0;
@@ -54,11 +54,11 @@ namespace NorneRia
         {
             ClearCurrentPassword();
 
-            if (roleType.CanViewOwnProfile)
+            if (role.CanViewOwnProfile)
             {
                 // simple values (i.e. profile)
                 mvAccount.SetActiveView(vwAccount);
-                if (roleType.CanEditOwnProfile == false)
+                if (role.CanEditOwnProfile == false)
                 {
                     var panel = (Panel)WebHelpers.FindControlById(fvwAccount, "pnlButtons", 0);
                     if (panel != null)
@@ -66,7 +66,7 @@ namespace NorneRia
                 }
 
                 // login credentials
-                if(roleType.CanEditOwnCredentials == false)
+                if(role.CanEditOwnCredentials == false)
                 {
                     Panel panel = (Panel)WebHelpers.FindControlById(fvwAccount, "pnlPassword", 0);
                     if (panel != null)
@@ -146,7 +146,7 @@ namespace NorneRia
                                 session.UserId = userRecord.ID;
                                 session.Description = userRecord.Username;
                                 user = userRecord;
-                                roleType = db.Roles.Where(r => r.ID == userRecord.RoleID).FirstOrDefault();
+                                role = db.Roles.Where(r => r.ID == userRecord.RoleID).FirstOrDefault();
                                 e.Authenticated = true;
                                 EventService.LogLogin(db, Login1.UserName, userRecord.ID, 0, true);
                             }
@@ -205,8 +205,8 @@ namespace NorneRia
             if(temp.IsNeutralCulture)
             {
                 // find the appropriate specific culture
-                CultureInfo[] getCultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
-                foreach (CultureInfo cl in getCultures)
+                CultureInfo[] specificCultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
+                foreach (CultureInfo cl in specificCultures)
                 {
                     if(cl.Parent.Name == temp.Name)
                     {
@@ -295,7 +295,7 @@ namespace NorneRia
         {
             if(e.NewMode == FormViewMode.Edit)
             {
-                if (roleType.CanEditOwnProfile == false)
+                if (role.CanEditOwnProfile == false)
                     e.Cancel = true;
             }
         }
@@ -304,7 +304,7 @@ namespace NorneRia
         {
             if (e.NewMode == FormViewMode.Edit)
             {
-                if (roleType.CanEditOwnCredentials == false)
+                if (role.CanEditOwnCredentials == false)
                     e.Cancel = true;
             }
         }
@@ -337,20 +337,20 @@ namespace NorneRia
             {
                 var session = LoginSession.Current;
 
-                string newPassword = "";
+                string currentPassword = "";
 
                 TextBox txtCurPwd = (TextBox)WebHelpers.FindControlById(fvwPassword, "CurrentPasswordTextBox", 0);
                 if (txtCurPwd != null)
-                    newPassword = txtCurPwd.Text;
+                    currentPassword = txtCurPwd.Text;
                 string pwd = e.Command.Parameters["@PASSWORD"].Value?.ToString() ?? "";
                 string pin = e.Command.Parameters["@USER_PIN"].Value?.ToString();
                 if (pin == null)
                     pin = "";
-                ushort userPin = 65535;
+                ushort userPin = ushort.MaxValue;
                 if (ushort.TryParse(pin, out userPin) == false)
-                    userPin = 65535;
+                    userPin = ushort.MaxValue;
 
-                bool currentPasswordValid = PasswordHasher.VerifyPassword(user.Password, newPassword);
+                bool currentPasswordValid = PasswordHasher.VerifyPassword(user.Password, currentPassword);
                 bool passwordIsChanged = pwd.Length == 0 || PasswordHasher.VerifyPassword(user.Password, pwd) == false;
                 bool validPin = userPin > 0 && userPin <= 9999;
 
@@ -425,25 +425,25 @@ namespace NorneRia
         {
             try
             {
-                bool hashIsSet = false;
-                var hashRows = from row in db.KeyConductors select row;
-                foreach (var item in hashRows)
+                bool pinCodeOnlyLogin = false;
+                var keyConductors = from row in db.KeyConductors select row;
+                foreach (var item in keyConductors)
                 {
                     var method = (LoginMethod)item.LoginMethod.GetValueOrDefault();
                     if ((method == LoginMethod.PinCodeOnly) || (method == LoginMethod.PinCodeOnlyExternal))
                     {
-                        hashIsSet = true;
+                        pinCodeOnlyLogin = true;
                         break;
                     }
                 }
 
-                if (hashIsSet)
+                if (pinCodeOnlyLogin)
                 {
                     int userId = user.ID;
                     short pinCode = 0;
                     short.TryParse(args.Value, out pinCode);
-                    var loginCount = (from row in db.Users where (row.ID != userId) && (row.UserPin == pinCode) select row).Count();
-                    if (loginCount > 0)
+                    var samePinCount = (from row in db.Users where (row.ID != userId) && (row.UserPin == pinCode) select row).Count();
+                    if (samePinCount > 0)
                     {
                         args.IsValid = false;
                         return;
