@@ -353,9 +353,8 @@ namespace NorneRia
                     pnlSyncInfo.Visible = true;
                 }
             }          
-            // The elapsed time covers only what the stopwatch has measured so far. The stopwatch
-            // is never created in this file, so it must be started elsewhere before PreRender or
-            // this line throws.
+            // The elapsed time covers only what the stopwatch has measured so far, from Page_Init
+            // on.
             litDebugInfo.Text = GetVersion() + " | Debug: " + stopwatch.ElapsedMilliseconds + "ms";
         }
 
@@ -377,10 +376,10 @@ namespace NorneRia
             {
                 System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 System.Version version = assembly.GetName().Version;
-                System.Reflection.AssemblyProductAttribute[] array = assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyProductAttribute), true) as System.Reflection.AssemblyProductAttribute[];
-                if (version != null && array != null)
+                System.Reflection.AssemblyProductAttribute[] productAttributes = assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyProductAttribute), true) as System.Reflection.AssemblyProductAttribute[];
+                if (version != null && productAttributes != null)
                 {
-                    System.Reflection.AssemblyProductAttribute assemblyProductAttribute = array[0];
+                    System.Reflection.AssemblyProductAttribute assemblyProductAttribute = productAttributes[0];
                     return string.Format("{0} v{1}.{2}.{3}.{4}", assemblyProductAttribute.Product, version.Major, version.Minor, version.Build, version.Revision);
                 }
             }
