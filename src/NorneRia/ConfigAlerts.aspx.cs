@@ -17,9 +17,9 @@ namespace NorneRia
 	{
 		private static readonly Logger logger = LogManager.GetCurrentClassLogger();
 		private KCDataDataContext KCDB;
-		private DBSettings _oDBSettings;
-		private User cmsUser;
-		private Role cmsRole;
+		private DBSettings dbSettings;
+		private User currentUser;
+		private Role currentRole;
 
 		protected Label resDeleteAlert;
 		protected UpdatePanel UpdatePanel1;
@@ -33,11 +33,11 @@ namespace NorneRia
 		{
 			IKCMasterPage master = (IKCMasterPage)this.Page.Master;
 			KCDB = master.Database;
-			_oDBSettings = master.DatabaseSettings;
-			cmsUser = master.CurrentUser;
-			cmsRole = master.CurrentUserRole;
+			dbSettings = master.DatabaseSettings;
+			currentUser = master.CurrentUser;
+			currentRole = master.CurrentUserRole;
 
-			WebHelpers.HasPermission(KCDB, cmsRole, RolePermission.CanEditAlerts);
+			WebHelpers.HasPermission(KCDB, currentRole, RolePermission.CanEditAlerts);
 		}
 
 		/// <summary>
@@ -62,8 +62,8 @@ namespace NorneRia
 				}
 			}
 
-			this.EntityControl.CanEdit = cmsRole.CanEditAlerts;
-			this.EntityControl.CanDelete = cmsRole.CanDelete;
+			this.EntityControl.CanEdit = currentRole.CanEditAlerts;
+			this.EntityControl.CanDelete = currentRole.CanDelete;
 		}
 
 		protected void Page_PreRenderComplete(object sender, EventArgs e)
@@ -196,7 +196,7 @@ namespace NorneRia
 				try
 				{
 					// Get next possible value
-					val = (int)(from t in KCDB.AlertFilters select t.Order).Max() + 1;
+					val = (from t in KCDB.AlertFilters select t.Order).Max() + 1;
 				}
 				catch (Exception)
 				{
