@@ -110,16 +110,16 @@ namespace NorneRia.Reporting
 		{
 			DateTime dateFrom = DateTime.Now.AddDays(-7);
 
-			DateTime dateNow = DateTime.Now;
-			if (DateTime.TryParse(this.txtDateFrom.Text, out dateNow))
+			DateTime parsedDate = DateTime.Now;
+			if (DateTime.TryParse(this.txtDateFrom.Text, out parsedDate))
 			{
-				dateFrom = dateNow;
+				dateFrom = parsedDate;
 			}
 
 			DateTime dateTo = DateTime.Now;
-			if (DateTime.TryParse(this.txtDateTo.Text, out dateNow))
+			if (DateTime.TryParse(this.txtDateTo.Text, out parsedDate))
 			{
-				dateTo = dateNow.AddDays(1);
+				dateTo = parsedDate.AddDays(1);
 				dateTo = dateTo.AddSeconds(-1);
 			}
 
@@ -148,13 +148,13 @@ namespace NorneRia.Reporting
 
 		}
 
-		private void ShowNameColumns(bool v)
+		private void ShowNameColumns(bool visible)
 		{
 			foreach (BoundField bf in this.GridView1.Columns)
 			{
 				if (bf.DataField == "KeyConductorName" || bf.DataField == "OfficerName")
 				{
-					bf.Visible = v;
+					bf.Visible = visible;
 				}
 			}
 		}
@@ -162,16 +162,16 @@ namespace NorneRia.Reporting
 		protected override void InitializeCulture()
 		{
 			string culture = (string)Session["KC_Culture"];
-			string currentUICultureInf = (string)Session["KC_CurrentUICulture"];
+			string uiCulture = (string)Session["KC_CurrentUICulture"];
 
 			if (culture != null && culture.Length > 0)
 			{
 				this.Page.Culture = culture;
 			}
 
-			if (currentUICultureInf != null && currentUICultureInf.Length > 0)
+			if (uiCulture != null && uiCulture.Length > 0)
 			{
-				this.Page.UICulture = currentUICultureInf;
+				this.Page.UICulture = uiCulture;
 			}
 		}
 

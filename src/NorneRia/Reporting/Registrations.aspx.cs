@@ -81,7 +81,7 @@ namespace NorneRia.Reporting
 			if (!IsPostBack)
 			{
 				// Default the date range to the last few days
-				this.txtDateFrom.Text = DateTime.Now.AddDays((double)-7).ToShortDateString();
+				this.txtDateFrom.Text = DateTime.Now.AddDays(-7).ToShortDateString();
 				this.txtDateTo.Text = DateTime.Now.ToShortDateString();
 			}
 			else
@@ -166,19 +166,19 @@ namespace NorneRia.Reporting
 		protected void dsSolviRioRegistrations_Selecting(object sender, SqlDataSourceSelectingEventArgs e)
 		{
 
-			DateTime dateFrom = DateTime.Now.AddDays((double)-7);
+			DateTime dateFrom = DateTime.Now.AddDays(-7);
 
-			DateTime dateNow = DateTime.Now;
-			if (DateTime.TryParse(this.txtDateFrom.Text, out dateNow))
+			DateTime parsedDate = DateTime.Now;
+			if (DateTime.TryParse(this.txtDateFrom.Text, out parsedDate))
 			{
-				dateFrom = dateNow;
+				dateFrom = parsedDate;
 			}
 
 			DateTime dateTo = DateTime.Now;
-			if (DateTime.TryParse(this.txtDateTo.Text, out dateNow))
+			if (DateTime.TryParse(this.txtDateTo.Text, out parsedDate))
 			{
-				dateTo = dateNow.AddDays((double)1);
-				dateTo = dateTo.AddSeconds((double)-1);
+				dateTo = parsedDate.AddDays(1);
+				dateTo = dateTo.AddSeconds(-1);
 			}
 
 			e.Command.CommandText +=
@@ -190,18 +190,18 @@ namespace NorneRia.Reporting
 			if (predicate.Count > 0)
 			{
 				e.Command.CommandText += " AND Code IN (" + string.Join(",", predicate) + ") ";
-				btnEditSolviRioList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), (object)predicate.Count, predicate.Count == 1 ? MultiLang.Localizer.ml_string(2347, "solvirio") : MultiLang.Localizer.ml_string(92, "keycops"));
+				btnEditSolviRioList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), predicate.Count, predicate.Count == 1 ? MultiLang.Localizer.ml_string(2347, "solvirio") : MultiLang.Localizer.ml_string(92, "keycops"));
 			}
 			else
 			{
 				btnEditSolviRioList.Text = MultiLang.Localizer.ml_string(2348, "All keycops");
 			}
 
-			List<int> predicate2 = CheckList_Selection_GetUsers();
-			if (predicate2.Count > 0)
+			List<int> userPredicate = CheckList_Selection_GetUsers();
+			if (userPredicate.Count > 0)
 			{
-				e.Command.CommandText += " AND UserSolviRioTransfer.UXUserCode IN (" + string.Join(",", predicate2) + ") ";
-				btnEditUserList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), (object)predicate2.Count, predicate2.Count == 1 ? MultiLang.Localizer.ml_string(708, "User") : MultiLang.Localizer.ml_string(91, "Users"));
+				e.Command.CommandText += " AND UserSolviRioTransfer.UXUserCode IN (" + string.Join(",", userPredicate) + ") ";
+				btnEditUserList.Text = string.Format(MultiLang.Localizer.ml_string(2349, "{0} {1}"), userPredicate.Count, userPredicate.Count == 1 ? MultiLang.Localizer.ml_string(708, "User") : MultiLang.Localizer.ml_string(91, "Users"));
 			}
 			else
 			{
@@ -235,16 +235,16 @@ namespace NorneRia.Reporting
 		protected override void InitializeCulture()
 		{
 			string culture = (string)Session["KC_Culture"];
-			string currentUICultureInf = (string)Session["KC_CurrentUICulture"];
+			string uiCulture = (string)Session["KC_CurrentUICulture"];
 
 			if (culture != null && culture.Length > 0)
 			{
 				this.Page.Culture = culture;
 			}
 
-			if (currentUICultureInf != null && currentUICultureInf.Length > 0)
+			if (uiCulture != null && uiCulture.Length > 0)
 			{
-				this.Page.UICulture = currentUICultureInf;
+				this.Page.UICulture = uiCulture;
 			}
 
 		}

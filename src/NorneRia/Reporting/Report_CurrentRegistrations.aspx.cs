@@ -163,18 +163,18 @@ namespace NorneRia.Reporting
         private void checkCulture()
         {
             // Reads the session values as strings; a value of another type makes the cast throw.
-            string la = (string)Session["KCLanguage"];
-            string cu = (string)Session["KCCulture"];
-            if (la != null && la.Length > 0)
+            string language = (string)Session["KCLanguage"];
+            string culture = (string)Session["KCCulture"];
+            if (language != null && language.Length > 0)
             {
                 // The language value sets Culture (formatting) and the culture value sets
                 // UICulture (resources), crossed against their names; keep that pairing unless the
                 // session values change too.
-                this.Page.Culture = la;
+                this.Page.Culture = language;
             };
-            if (cu != null && cu.Length > 0)
+            if (culture != null && culture.Length > 0)
             {
-                this.Page.UICulture = cu;
+                this.Page.UICulture = culture;
             };
 
         }

@@ -124,7 +124,7 @@ namespace NorneRia.Reporting
 				string tooltip = HttpUtility.HtmlDecode(e.Row.Cells[e.Row.Cells.Count - 1].Text).Trim();
 				if (tooltip.Length > 0)
 				{
-					e.Row.Attributes["title"] = "" + tooltip;
+					e.Row.Attributes["title"] = tooltip;
 				}
 			}
 		}
