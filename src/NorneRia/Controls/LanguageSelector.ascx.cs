@@ -45,7 +45,7 @@ namespace NorneRia.Controls
         }
         KCDataDataContext db;
         DBSettings dbs;
-        User u;
+        User user;
         Role role;
         /// <summary>
         /// Items are rebuilt on every request during Init; a later match clears earlier selections
@@ -57,16 +57,15 @@ namespace NorneRia.Controls
             ddlLang.Items.Clear();
             foreach (var l in languageCodes)
             {
-                NativeCulture l1 = new NativeCulture(l);
+                NativeCulture culture = new NativeCulture(l);
                 var li = new ListItem();
-                li.Text = l1.DisplayName;
+                li.Text = culture.DisplayName;
 
-                li.Value = l1.Name;
+                li.Value = culture.Name;
                 ddlLang.Items.Add(li);
 
-                string lang = Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
                 // Matches either the display name or the culture name against the page UI culture.
-                if (l1.DisplayName == Page.UICulture || l1.Name == Page.UICulture)
+                if (culture.DisplayName == Page.UICulture || culture.Name == Page.UICulture)
                 {
                     foreach (ListItem item in ddlLang.Items) item.Selected = false;
                     li.Selected = true;
@@ -80,11 +79,11 @@ namespace NorneRia.Controls
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            IKCMasterPage mb = (IKCMasterPage)Page.Master;
-            db = mb.Database;
-            dbs = mb.DatabaseSettings;
-            u = mb.CurrentUser;
-            role = mb.CurrentUserRole;
+            IKCMasterPage master = (IKCMasterPage)Page.Master;
+            db = master.Database;
+            dbs = master.DatabaseSettings;
+            user = master.CurrentUser;
+            role = master.CurrentUserRole;
         }
 
         protected void ddlLang_SelectedIndexChanged(object sender, EventArgs e)
@@ -108,9 +107,9 @@ namespace NorneRia.Controls
             else
                 culture = ci;
             // Only a stored user with a positive ID gets the language saved to the database.
-            if (u!=null && u.ID>0)
+            if (user!=null && user.ID>0)
             {
-                u.Language = ddlLang.SelectedItem.Value;
+                user.Language = ddlLang.SelectedItem.Value;
 
                 // update data
                 db.SubmitChanges();
