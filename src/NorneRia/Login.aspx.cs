@@ -199,16 +199,16 @@ namespace NorneRia
         /// <param name="Language">Culture name to select and set properties for</param>
         private void SetUserCulture(string Language)
         {
-            System.Globalization.CultureInfo temp = System.Globalization.CultureInfo.GetCultureInfo(Language);
+            System.Globalization.CultureInfo requestedCulture = System.Globalization.CultureInfo.GetCultureInfo(Language);
             CultureInfo specificCulture = null;
 
-            if(temp.IsNeutralCulture)
+            if(requestedCulture.IsNeutralCulture)
             {
                 // find the appropriate specific culture
                 CultureInfo[] specificCultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
                 foreach (CultureInfo cl in specificCultures)
                 {
-                    if(cl.Parent.Name == temp.Name)
+                    if(cl.Parent.Name == requestedCulture.Name)
                     {
                         specificCulture = cl;
                         break;
@@ -216,24 +216,24 @@ namespace NorneRia
                 }
                 // no specific culture has this one as its direct parent
                 if (specificCulture == null)
-                    specificCulture = CultureInfo.CreateSpecificCulture(temp.Name);
+                    specificCulture = CultureInfo.CreateSpecificCulture(requestedCulture.Name);
             }
             else
             {
                 // specific culture requested
-                specificCulture = temp;
+                specificCulture = requestedCulture;
             }
             
 
             // Keep *PRIVATE* culture settings as session variables so the 
             // system can check to re-apply the settings after the login
             Session.Add("Culture", specificCulture.Name);
-            Session.Add("UICulture", temp.Name);
-            if (Page.Culture != specificCulture.Name || Page.UICulture != temp.Name)
+            Session.Add("UICulture", requestedCulture.Name);
+            if (Page.Culture != specificCulture.Name || Page.UICulture != requestedCulture.Name)
             {
                 // Change the current thread culture to load resourses in Page InitializeCulture
                 Page.Culture = specificCulture.Name;
-                Page.UICulture = temp.Name;
+                Page.UICulture = requestedCulture.Name;
 
                 Response.Redirect(Request.Url.AbsolutePath, false);
 
