@@ -70,10 +70,10 @@ namespace NorneRia
 		{
 			// The form view binds its data during PreRender, so by now the hidden field holds the
 			// stored days.
-			SetActivateDays();
+			LoadActiveDays();
 		}
 
-		private void SetActivateDays()
+		private void LoadActiveDays()
 		{
 			if (!this.fvwAlert.Visible)
 			{
