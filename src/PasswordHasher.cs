@@ -55,7 +55,7 @@ internal static class PasswordHasher
             // Extraiem la sal del password, saltant-nos el prefix
             if ((hashedPassword.StartsWith(KCWMSecurityHash.PrefixSPL)))
             {
-                byte[] saltAndHash = Convert.FromBase64String(hashedPassword.Substring(4));
+                byte[] saltAndHash = Convert.FromBase64String(hashedPassword.Substring(KCWMSecurityHash.PrefixSPL.Length));
                 byte[] salt = new byte[8];
 
                 System.Buffer.BlockCopy(saltAndHash, 0, salt, 0, salt.Length);
